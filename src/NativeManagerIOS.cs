@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public partial class PluginInterface
+{
+	public class NativeManagerIOS : NativeManager
+	{
+	}
+}
