@@ -156,7 +156,7 @@ public partial class PluginInterface
             {
                 TemporarilyHideBanner();
             }
-            else if (PlayerData.Instance.TutorialPhase >= TutorialManager.TutorialPhase.GamePlayTutorial && PluginInterface.HouseAdInstance.HouseAdsLoaded && !IAPContainer.Instance.IsPurchased(IAPKey.RemoveAds))
+            else if (PlayerData.Instance.TutorialPhase >= TutorialPhase.GamePlayTutorial && PluginInterface.HouseAdInstance.HouseAdsLoaded && !IAPContainer.Instance.IsPurchased(IAPKey.RemoveAds))
             {
                 ShowBanner();
             }

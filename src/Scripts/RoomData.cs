@@ -1,7 +1,6 @@
 using System;
 using IcyUtils;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 [Serializable]
 public class RoomGameData

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using SimpleJSON;
 using IcyUtils;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Utilities;
+using IcyUtils;
 
 public class VideoAdManager : MonoBehaviour
 {

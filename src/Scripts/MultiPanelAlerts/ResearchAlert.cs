@@ -7,7 +7,7 @@ public class ResearchAlert : MultiPanelAlert
 
     protected override void Awake()
     {
-        if (PlayerData.Instance.TutorialPhase <= PlayerData.TutorialPhases.mainapp1_unlocksScreenTutNoBack)
+        if (PlayerData.Instance.TutorialPhase <= TutorialPhase.mainapp1_unlocksScreenTutNoBack)
         {
             gameObject.SetActive(false);
         }

@@ -133,7 +133,7 @@ namespace RandomEvents
         {
             yield return new WaitForSecondsRealtime(waitTime);
 
-            if (PlayerData.Instance.TutorialPhase > TutorialHandler.Tutorial.ProfitExplanationCheck)
+            if (PlayerData.Instance.TutorialPhase > TutorialPhase.ProfitExplanationCheck)
                 GenerateRandomEvent();
 
             StartCoroutine("SpawnRandomEvent", UnityEngine.Random.Range(minimumRandomEventWait, maximumRandomEventWait));
@@ -256,7 +256,7 @@ namespace RandomEvents
                     newsPopUp.SetSprite(scienceGuySprite);
                     newsPopUp.SetRandomOptionAction(() => {
                         PlayerData.Instance.StartResearch(freeResearch);
-                        PlayerData.Instance.EndResearch();
+                        PlayerData.Instance.EndResearch(0);
                     }, MascotSprites.Instance.GetMascot(freeResearch));
                     newsPopUp.SetSecondOptionText("FREE " + freeResearch.ToString().ToUpper() + " LVL "
                         + (PlayerData.Instance.ResearchLevelBonus(freeResearch) + 2));

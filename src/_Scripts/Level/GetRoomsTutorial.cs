@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using TMPro;
-using DraraVan;
+using IcyUtils;
 
 public class GetRoomsTutorial : Tutorial
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
-using DraraVan;
+using IcyUtils;
 
 public class RoomUIPanel : MonoBehaviour
 {

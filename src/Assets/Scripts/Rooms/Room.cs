@@ -7,6 +7,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using IcyUtils;
 using PopUps;
+using Notifications;
 
 public class Room : MonoBehaviour
 {
@@ -422,6 +423,8 @@ public class Room : MonoBehaviour
     
 	private void Awake() {
 
+        openRoomUI.SetRoomType(roomType);
+        closedRoomUI.SetRoomType(roomType);
         RefreshUI();
 
         if (RoomSaveData.RoomsOwnedBonus > 0) {

@@ -8,13 +8,13 @@ public class UpgradesPopUp : PopUp {
     protected override void Awake()
     {
         base.Awake();
-        investorsTab.SetActive(PlayerData.Instance.TutorialPhase >= Tutorial.TutorialPhases.Investing);
+        investorsTab.SetActive(PlayerData.Instance.TutorialPhase >= TutorialPhase.Investing);
     }
 
     private void Update()
     {
         if(!investorsTab.activeInHierarchy) {
-            investorsTab.SetActive(PlayerData.Instance.TutorialPhase >= Tutorial.TutorialPhases.Investing);
+            investorsTab.SetActive(PlayerData.Instance.TutorialPhase >= TutorialPhase.Investing);
         }
     }
 

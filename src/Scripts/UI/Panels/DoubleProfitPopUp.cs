@@ -93,7 +93,7 @@ public class DoubleProfitPopUp : PopUp
             }
 
             double timeleft = PlayerData.Instance.AdBoostEnd.Subtract(DateTime.Now).TotalSeconds;
-            extendBonusTimeText.text = (new DraraVan.TimeConfiguration(timeleft)).TimeToString();
+            extendBonusTimeText.text = (new IcyUtils.TimeConfiguration(timeleft)).TimeToString();
             return;
         }
 
@@ -107,7 +107,7 @@ public class DoubleProfitPopUp : PopUp
                 return;
             }
 
-            maxedOutBonusTimeText.text = (new DraraVan.TimeConfiguration(timeleft)).TimeToString();
+            maxedOutBonusTimeText.text = (new IcyUtils.TimeConfiguration(timeleft)).TimeToString();
         }
     }
 

@@ -152,7 +152,7 @@ public class InvestorsPanel : MonoBehaviour
 
     private void RefreshUI()
     {
-        totalPrestigeText.text = ("TOTAL PRESTIGE: " + DraraVan.Utilities.LargeNum(PlayerData.Instance.Prestige)).ToUpper();
+        totalPrestigeText.text = ("TOTAL PRESTIGE: " + IcyUtils.Utilities.LargeNum(PlayerData.Instance.Prestige)).ToUpper();
             
         if(currentCost == 0)
         {

@@ -1,4 +1,4 @@
-using PluginInterface;
+using static PluginInterface;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -1,4 +1,4 @@
-using PluginInterface;
+using static PluginInterface;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -196,7 +196,7 @@ namespace PopUps
                 while (t < 1)
                 {
                     t = Mathf.Clamp01(t + (Time.deltaTime * openSpeed));
-                    float powerT = DraraVan.Utilities.PowerClamp(t, 2);
+                    float powerT = IcyUtils.Utilities.PowerClamp(t, 2);
                     UpdateTransition(powerT, active);
 
                     foreach (ScrollViewReset s in scrollViews)
@@ -216,7 +216,7 @@ namespace PopUps
                 while (t > 0)
                 {
                     t = Mathf.Clamp01(t - (Time.deltaTime * closeSpeed));
-                    float powerT = DraraVan.Utilities.PowerClamp(t, 2);
+                    float powerT = IcyUtils.Utilities.PowerClamp(t, 2);
                     UpdateTransition(powerT, active);
 
                     yield return null;

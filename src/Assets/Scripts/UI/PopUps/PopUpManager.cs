@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using PluginInterface;
+using static PluginInterface;
 
 namespace PopUps
 {

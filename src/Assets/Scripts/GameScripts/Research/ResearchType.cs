@@ -1,0 +1,8 @@
+public enum ResearchType
+{
+    None = 0,
+    Utility,
+    Marketing,
+    Outsourcing,
+    Synergy
+}

@@ -1,0 +1,8 @@
+public class UnlockData
+{
+    public int level;
+    public bool complete;
+    public long bot;
+    public long top;
+    public int multi;
+}

@@ -1,0 +1,7 @@
+public enum UpgradeType
+{
+    AutoBuy,
+    BuildSpeedUp,
+    CostReduction,
+    MultiplyProfit
+}

@@ -1,0 +1,6 @@
+public enum BuilderType
+{
+    builderLeft,
+    builderMiddle,
+    builderRight
+}

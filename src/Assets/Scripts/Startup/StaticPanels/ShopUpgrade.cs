@@ -1,0 +1,8 @@
+public enum ShopUpgrade
+{
+    Prestigious,
+    UpgradeComplete,
+    CheapApartments,
+    MegaCheap,
+    Geek
+}
