@@ -20,7 +20,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         private static readonly List<Object> s_PendingDestroy = new List<Object>();
         private static readonly List<KeyValuePair<GameObject, int>> s_Taps = new List<KeyValuePair<GameObject, int>>();
-        private static readonly Dictionary<string, MethodInfo> s_Messages = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_Messages = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
         // True while a scene's build method runs: what it makes wakes after it returns.
         internal static bool s_Building;
@@ -347,6 +347,7 @@ namespace UnityEngine
                     }
                 }
                 Forget(component);
+                s_Components.Remove(component);
             }
             else
             {
@@ -398,8 +399,9 @@ namespace UnityEngine
                     Forget(component);
                 }
                 member.m_Destroyed = true;
-                s_Objects.Remove(member);
             }
+            s_Objects.RemoveAll(g => g.m_Destroyed);
+            s_Components.RemoveAll(c => c.m_Destroyed);
         }
 
         private static void CollectHierarchy(GameObject go, List<GameObject> all)
@@ -428,7 +430,6 @@ namespace UnityEngine
                 component.gameObject.m_Components.Remove(component);
             }
             component.m_Destroyed = true;
-            s_Components.Remove(component);
         }
 
         // ---- Coroutines
@@ -577,7 +578,7 @@ namespace UnityEngine
 
         internal static object Send(Component target, string message, params object[] args)
         {
-            Type[] types = args.Select(a => a.GetType()).ToArray();
+            Type[] types = args.Length == 0 ? Type.EmptyTypes : args.Select(a => a.GetType()).ToArray();
             MethodInfo method = FindMethod(target.GetType(), message, types);
             if (method == null)
             {
@@ -602,9 +603,15 @@ namespace UnityEngine
         // The most derived declaration with that name and those parameters, private ones too, below the engine's base classes.
         private static MethodInfo FindMethod(Type type, string name, params Type[] parameters)
         {
-            string key = type.AssemblyQualifiedName + ":" + name + "(" + string.Join(",", parameters.Select(p => p.Name)) + ")";
+            Dictionary<string, MethodInfo> methods;
+            if (!s_Messages.TryGetValue(type, out methods))
+            {
+                methods = new Dictionary<string, MethodInfo>();
+                s_Messages[type] = methods;
+            }
+            string key = parameters.Length == 0 ? name : name + "(" + string.Join(",", parameters.Select(p => p.FullName).ToArray()) + ")";
             MethodInfo found;
-            if (s_Messages.TryGetValue(key, out found))
+            if (methods.TryGetValue(key, out found))
             {
                 return found;
             }
@@ -612,7 +619,7 @@ namespace UnityEngine
             {
                 found = t.GetMethod(name, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, parameters, null);
             }
-            s_Messages[key] = found;
+            methods[key] = found;
             return found;
         }
     }

@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using PopUps;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EmpirePenguins.Tests
+{
+    /// <summary>
+    /// Loads the game through the host's scenes, from an empty persistent data folder, and drives it as a player does.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string DataPath;
+        private readonly TextWriter console = Console.Out;
+        private readonly StringWriter log = new StringWriter();
+
+        protected GameTest()
+        {
+            DataPath = Path.Combine(Path.GetTempPath(), "EmpirePenguinsTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataPath);
+            Application.persistentDataPath = DataPath;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Console.SetOut(TextWriter.Synchronized(log));
+            Host.Reset();
+            Scenes.Register();
+        }
+
+        public void Dispose()
+        {
+            Settle();
+            Host.Reset();
+            Console.SetOut(console);
+            Directory.Delete(DataPath, true);
+        }
+
+        protected string Log { get { return log.ToString(); } }
+
+        protected static PlayerData Player { get { return PlayerData.Instance; } }
+
+        /// <summary>Starts the game scene and lets its first frames and cost calculations run.</summary>
+        protected void StartGame()
+        {
+            SceneManager.LoadScene(1);
+            Frames(2);
+            Settle();
+        }
+
+        /// <summary>The app is paused (which saves) and its process ends.</summary>
+        protected static void StopGame()
+        {
+            Settle();
+            Host.Pause(true);
+            Host.Reset();
+            Scenes.Register();
+        }
+
+        /// <summary>Stops the game and starts it again from the save.</summary>
+        protected void Restart()
+        {
+            StopGame();
+            StartGame();
+        }
+
+        protected static void Frames(int count, float deltaTime = 0.1f)
+        {
+            for (int i = 0; i < count; i++)
+                Host.Frame(deltaTime);
+        }
+
+        /// <summary>Runs frames until the shops' cost calculations (worker threads) are done.</summary>
+        protected static void Settle()
+        {
+            for (int i = 0; i < 200 && CostGenerator.Instance != null && Enum.GetValues(typeof(RoomType)).Cast<RoomType>().Any(CostGenerator.Instance.IsCalculatingCost); i++)
+            {
+                Thread.Sleep(5);
+                Host.Frame(0.02f);
+            }
+            Host.Frame(0.02f);
+        }
+
+        protected static void Tap(Component target)
+        {
+            Tap(target.gameObject);
+        }
+
+        // the press, then the release and click at the end of the next frame, then a frame that shows the result
+        protected static void Tap(GameObject target)
+        {
+            Host.Tap(target);
+            Host.Frame(0.02f);
+            Host.Frame(0.02f);
+        }
+
+        protected static T Field<T>(object target, string field)
+        {
+            return Scenes.Get<T>(target, field);
+        }
+
+        protected static Room RoomOf(RoomType type)
+        {
+            return Player.GameRooms[(int)type];
+        }
+
+        protected static void GiveMoney(double money)
+        {
+            Player.UpdateMoney(money - Player.Money);
+            Settle();
+        }
+
+        protected static void FinishTutorial()
+        {
+            Player.ChangeTutorialPhase(TutorialPhase.Finished);
+            Frames(1);
+        }
+
+        protected static bool Shown(PopUp popUp)
+        {
+            return popUp.gameObject.activeInHierarchy;
+        }
+
+        /// <summary>A finger on the screen over a sprite of the tower, for one frame.</summary>
+        protected static void TapWorld(Transform target)
+        {
+            Input.mousePosition = Camera.main.WorldToScreenPoint(target.position);
+            Input.PressMouseButton(0);
+            Host.Frame(0.02f);
+        }
+
+        protected static Button ButtonOf(object owner, string field)
+        {
+            return Field<Button>(owner, field);
+        }
+
+        protected static SaveData Save
+        {
+            get { return Scenes.Get<SaveData>(Player, "saveData"); }
+        }
+    }
+}
