@@ -374,7 +374,6 @@ namespace EmpirePenguins
             Button(cheats.transform, "ResetSave", cheats.ResetSaveData);
 
             // decoration
-            Add<ExclamationShaker>("Exclamation", upgradesButton);
             Add<ScaleBounce>("Bounce", upgradesButton);
             Set(npc, "spinner", Add<SpinningTimer>("Spinner", npc.transform).gameObject);
             Add<InOutMovement>("Slide", compensator.transform);
@@ -475,6 +474,7 @@ namespace EmpirePenguins
         private static void Alert<T>(Transform button, MultiPanelPopUp tab, string panelField, MonoBehaviour panel) where T : MultiPanelAlert
         {
             var alert = Add<T>(typeof(T).Name, button);
+            Get<GameObject>(alert, "shaker").AddComponent<ExclamationShaker>().gameObject.SetActive(false);
             Set(alert, "tab", tab);
             Set(alert, panelField, panel);
         }

@@ -133,6 +133,16 @@ namespace EmpirePenguins.Tests
             Host.Frame(0.02f);
         }
 
+        /// <summary>Opens the upgrades pop-up from its button; answers its tabs: upgrades, research, investors.</summary>
+        protected static MultiPanelPopUp[] OpenUpgradesPopUp()
+        {
+            var alert = UnityEngine.Object.FindObjectsOfType<UpgradeAlert>()[0];
+            Tap(alert.transform.parent.gameObject);
+            Frames(10);
+            var popUp = Field<PopUp>(Field<MultiPanelPopUp>(alert, "tab"), "popup");
+            return Field<MultiPanelPopUp[]>(popUp.GetComponent<MultiPanelPopUpManager>(), "panels");
+        }
+
         protected static Button ButtonOf(object owner, string field)
         {
             return Field<Button>(owner, field);

@@ -23,12 +23,12 @@ namespace UnityEngine
 
         internal override string GetName()
         {
-            return m_GameObject != null ? m_GameObject.name : base.GetName();
+            return !ReferenceEquals(m_GameObject, null) ? m_GameObject.name : base.GetName();
         }
 
         internal override void SetName(string value)
         {
-            if (m_GameObject != null)
+            if (!ReferenceEquals(m_GameObject, null))
             {
                 m_GameObject.name = value;
             }
@@ -167,13 +167,13 @@ namespace UnityEngine
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            if (parent == m_Parent)
+            if (ReferenceEquals(parent, m_Parent))
             {
                 return;
             }
-            for (Transform t = parent; t != null; t = t.m_Parent)
+            for (Transform t = parent; !ReferenceEquals(t, null); t = t.m_Parent)
             {
-                if (t == this)
+                if (ReferenceEquals(t, this))
                 {
                     Debug.LogError("Cannot make a transform a child of itself or its children.");
                     return;
@@ -182,12 +182,12 @@ namespace UnityEngine
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
-            if (m_Parent != null)
+            if (!ReferenceEquals(m_Parent, null))
             {
                 m_Parent.m_Children.Remove(this);
             }
             m_Parent = parent;
-            if (parent != null)
+            if (!ReferenceEquals(parent, null))
             {
                 parent.m_Children.Add(this);
             }

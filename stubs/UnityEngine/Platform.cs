@@ -280,7 +280,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
@@ -336,7 +335,6 @@ namespace UnityEngine
         {
             lock (s_Lock)
             {
-                Prefs.floats.Remove(key);
                 Prefs.strings.Remove(key);
                 Prefs.ints[key] = value;
                 Write();
@@ -362,7 +360,6 @@ namespace UnityEngine
             lock (s_Lock)
             {
                 Prefs.ints.Remove(key);
-                Prefs.floats.Remove(key);
                 Prefs.strings[key] = value;
                 Write();
             }
@@ -372,7 +369,7 @@ namespace UnityEngine
         {
             lock (s_Lock)
             {
-                return Prefs.ints.ContainsKey(key) || Prefs.floats.ContainsKey(key) || Prefs.strings.ContainsKey(key);
+                return Prefs.ints.ContainsKey(key) || Prefs.strings.ContainsKey(key);
             }
         }
 
