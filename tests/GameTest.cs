@@ -143,6 +143,16 @@ namespace EmpirePenguins.Tests
             return Field<MultiPanelPopUp[]>(popUp.GetComponent<MultiPanelPopUpManager>(), "panels");
         }
 
+        protected static GameObject Child(Component parent, string name)
+        {
+            for (int i = 0; i < parent.transform.childCount; i++)
+            {
+                if (parent.transform.GetChild(i).name == name)
+                    return parent.transform.GetChild(i).gameObject;
+            }
+            throw new ArgumentException(parent.name + " has no child " + name);
+        }
+
         protected static Button ButtonOf(object owner, string field)
         {
             return Field<Button>(owner, field);

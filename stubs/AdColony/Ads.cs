@@ -44,6 +44,21 @@ namespace AdColony
             OnRequestInterstitial?.Invoke(new InterstitialAd((++lastAdId).ToString(), zoneId));
         }
 
+        // The host starts over: no zones, no listeners.
+        internal static void Reset()
+        {
+            OnConfigurationCompleted = null;
+            OnRequestInterstitial = null;
+            OnRequestInterstitialFailedWithZone = null;
+            OnRequestInterstitialFailed = null;
+            OnOpened = null;
+            OnClosed = null;
+            OnExpiring = null;
+            OnLeftApplication = null;
+            OnRewardGranted = null;
+            zones.Clear();
+        }
+
         public static void ShowAd(InterstitialAd ad)
         {
             if (ad == null || ad.Expired || Application.internetReachability == NetworkReachability.NotReachable)

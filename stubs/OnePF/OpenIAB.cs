@@ -81,6 +81,16 @@ namespace OnePF
         // Nothing has been bought from this store before, so nothing is restored.
         public static void restoreTransactions()
         {
+            UnityEngine.Debug.Log("OpenIAB restoreTransactions: nothing to restore");
+        }
+
+        // The host starts over: no approvals, no sku maps, no listeners.
+        internal static void Reset()
+        {
+            approvedPurchases = 0;
+            toStore.Clear();
+            fromStore.Clear();
+            OpenIABEventManager.Reset();
         }
 
         static Dictionary<string, string> Map(Dictionary<string, Dictionary<string, string>> maps, string storeName)

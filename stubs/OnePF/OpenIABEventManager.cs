@@ -15,6 +15,19 @@ namespace OnePF
         public static event Action<string> consumePurchaseFailedEvent;
         public static event Action<string> transactionRestoredEvent;
 
+        internal static void Reset()
+        {
+            billingSupportedEvent = null;
+            billingNotSupportedEvent = null;
+            queryInventorySucceededEvent = null;
+            queryInventoryFailedEvent = null;
+            purchaseSucceededEvent = null;
+            purchaseFailedEvent = null;
+            consumePurchaseSucceededEvent = null;
+            consumePurchaseFailedEvent = null;
+            transactionRestoredEvent = null;
+        }
+
         internal static void RaiseBillingSupported()
         {
             billingSupportedEvent?.Invoke();

@@ -142,6 +142,8 @@ namespace UnityEngine
             AudioListener.pause = false;
             Time.Clear();
             PlayerPrefs.Reload();
+            AdColony.Ads.Reset();
+            OnePF.OpenIAB.Reset();
         }
 
         // ---- Reporting

@@ -541,11 +541,3 @@ namespace UnityEngine
         }
     }
 }
-
-namespace UnityEngine.SocialPlatforms
-{
-    // The namespace is imported by the game but none of its members are used.
-    public interface ISocialPlatform
-    {
-    }
-}

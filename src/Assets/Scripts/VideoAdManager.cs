@@ -221,7 +221,7 @@ public class VideoAdManager : MonoBehaviour
           {
               Debug.Log("REWARD GRANTED : " + success.ToString());
               Debug.Log("Reward granted for : " + name);
-              if (success)
+              if (success && instance == this)
               {
                   AdvertReward(name);
               }

@@ -29,6 +29,7 @@ public class AdMobIntegration : MonoBehaviour
     {
         PluginInterface.GoogleAnalyticsInstance.Create();
         PluginInterface.HouseAdInstance.Create();
+        PluginInterface.GameServicesInstance.SignIn();
         PluginInterface.AdmobConsentInstance.Create();
         PluginInterface.AdmobInstance.Create();
         PluginInterface.NativeInstance.CancelNotifications();
