@@ -143,6 +143,12 @@ namespace EmpirePenguins.Tests
             return Field<MultiPanelPopUp[]>(popUp.GetComponent<MultiPanelPopUpManager>(), "panels");
         }
 
+        /// <summary>The active object of that name.</summary>
+        protected static GameObject Named(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
+        }
+
         protected static GameObject Child(Component parent, string name)
         {
             for (int i = 0; i < parent.transform.childCount; i++)

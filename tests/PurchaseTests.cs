@@ -1,0 +1,61 @@
+using OnePF;
+using UnityEngine;
+using Xunit;
+
+namespace EmpirePenguins.Tests
+{
+    public class PurchaseTests : GameTest
+    {
+        private void OpenShop()
+        {
+            StartGame();
+            FinishTutorial();
+            Tap(Named("ShopButton"));
+            Frames(5);
+        }
+
+        private static ShopButton Shop(IAPKey key)
+        {
+            return Named(key.ToString()).GetComponent<ShopButton>();
+        }
+
+        private static void Buy(IAPKey key)
+        {
+            Tap(Field<PressedDownButton>(Shop(key), "button"));
+        }
+
+        [Fact]
+        public void AnUnpaidPurchaseGrantsNothingAndAConfirmedOneTakesEffect()
+        {
+            OpenShop();
+            Assert.Equal("PRICE", Field<TMPro.TextMeshProUGUI>(Shop(IAPKey.Gems60), "priceText").text);
+
+            Buy(IAPKey.Gems60);
+            Buy(IAPKey.GreedIsGood);
+            Assert.Equal(0, Player.Gems);
+            Assert.False(IAPContainer.Instance.IsPurchased(IAPKey.GreedIsGood));
+            Assert.Contains("unpaid", Log);
+
+            OpenIAB.ApproveNextPurchase();
+            Buy(IAPKey.Gems60);
+            Assert.Equal(60, Player.Gems);
+            Assert.Contains("Purchased IAP", Log);
+
+            Player.GetRoomPlayerData(RoomType.Cafe).roomsOwned = 1;
+            Frames(2);
+            double returns = CostGenerator.Instance.GetReturns(RoomType.Cafe);
+            double upgradeCost = Player.Upgrades[0].Upgrade_Cost;
+            OpenIAB.ApproveNextPurchase();
+            Buy(IAPKey.GreedIsGood);
+            OpenIAB.ApproveNextPurchase();
+            Buy(IAPKey.MakeItRain);
+            Frames(2);
+
+            Assert.Equal(returns * 7 * 1.5, CostGenerator.Instance.GetReturns(RoomType.Cafe), 6);
+            Assert.Equal(upgradeCost / 2, Player.Upgrades[0].Upgrade_Cost);
+            Assert.Equal(0.5 * 1e8, new Marketing(0).Cost);
+            Assert.Equal("BOUGHT", Field<TMPro.TextMeshProUGUI>(Shop(IAPKey.MakeItRain), "priceText").text);
+            Assert.False(Field<PressedDownButton>(Shop(IAPKey.MakeItRain), "button").interactable);
+        }
+    }
+}
