@@ -413,6 +413,8 @@ namespace EmpirePenguins
         {
             var spawner = Prefab<CashFlyToTop>(name);
             spawner.IsCash = isCash;
+            // no blank child: the spawner waits until its children (the flying bills) are gone
+            UnityEngine.Object.Destroy(Get<GameObject>(spawner, "FlyingCashPrefab"));
             Set(spawner, "FlyingCashPrefab", flyingCash.gameObject);
             Set(spawner, "flyingCashSprites", new List<Sprite> { Sprite(isCash ? "Cash" : "Gem") });
             return spawner.gameObject;

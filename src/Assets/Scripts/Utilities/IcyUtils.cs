@@ -287,11 +287,12 @@ namespace IcyUtils
         }
 
         /// <summary>
-        /// 1 - (1 - t)^power with t clamped to 0..1 (ease out for power above 1).
+        /// 1 - t^power with t clamped to 0..1: PowerClamp's way back, from 1 at t = 0 to 0 at t = 1
+        /// (the money text shrinking back, the tower's fling slowing down, its drag stiffening towards the hard cap).
         /// </summary>
         public static float PowerClampMinus1(float t, float power)
         {
-            return 1 - Mathf.Pow(1 - Mathf.Clamp01(t), power);
+            return 1 - Mathf.Pow(Mathf.Clamp01(t), power);
         }
 
         /// <summary>
