@@ -39,11 +39,6 @@ namespace UnityEngine
             get { return !m_Destroyed; }
         }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceId;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";

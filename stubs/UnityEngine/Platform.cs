@@ -124,26 +124,6 @@ namespace UnityEngine
             get { return s_DeltaTime; }
         }
 
-        public static float time
-        {
-            get { return (float)s_Time; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)s_UnscaledTime; }
-        }
-
-        public static float realtimeSinceStartup
-        {
-            get { return (float)s_UnscaledTime; }
-        }
-
-        public static int frameCount
-        {
-            get { return s_FrameCount; }
-        }
-
         internal static void Advance(float deltaTime)
         {
             s_FrameCount++;
@@ -251,11 +231,6 @@ namespace UnityEngine
         private static readonly object s_Lock = new object();
 
         public static void Log(object message)
-        {
-            Write(message == null ? "Null" : message.ToString());
-        }
-
-        public static void LogWarning(object message)
         {
             Write(message == null ? "Null" : message.ToString());
         }
