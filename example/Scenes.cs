@@ -218,9 +218,8 @@ namespace EmpirePenguins
             var upgrades = Add<UpgradesPanel>("UpgradesPanel", upgradesPopUp.transform);
             Set(upgrades, "spriteExploderPrefab", spriteExploder.gameObject);
             var upgradeButton = Prefab<UpgradesPanelButton>("UpgradeButton");
-            upgradeButton.gameObject.AddComponent<Image>();
+            Pressable(upgradeButton, "purchaseButton");
             Size(upgradeButton.transform, 1000, 200);
-            Set(upgradeButton, "purchaseButton", Add<PressedDownButton>("Purchase", upgradeButton.transform));
             Set(upgradeButton, "spriteExploderPrefab", spriteExploder.gameObject);
             Set(upgrades, "upgradeButtonPrefab", upgradeButton.gameObject);
             var research = Add<ResearchPanel>("ResearchPanel", upgradesPopUp.transform);
@@ -229,9 +228,8 @@ namespace EmpirePenguins
             Set(investorWarning, "investorPanel", investors);
             Button(investorWarning.transform, "Yes", investorWarning.PurchaseInvestor);
             var investorButton = Prefab<InvestorsPanelButton>("InvestorButton");
-            investorButton.gameObject.AddComponent<Image>();
+            Pressable(investorButton, "button");
             Size(investorButton.transform, 1000, 200);
-            Set(investorButton, "button", Add<PressedDownButton>("Buy", investorButton.transform));
             Set(investorButton, "spriteExploderPrefab", spriteExploder.gameObject);
             Set(investors, "investorButtonPrefab", investorButton.gameObject);
             Set(investors, "spriteExploderPrefab", spriteExploder.gameObject);
@@ -274,10 +272,9 @@ namespace EmpirePenguins
             foreach (ShopUpgrade upgrade in Enum.GetValues(typeof(ShopUpgrade)))
             {
                 var button = Add<ShopUpgradeButton>(upgrade.ToString(), boosts);
-                button.gameObject.AddComponent<Image>();
+                Pressable(button, "upgradeButton");
                 Set(button, "upgrade", upgrade);
                 Set(button, "cost", 100);
-                Set(button, "upgradeButton", Add<PressedDownButton>("Buy", button.transform));
                 Set(button, "spriteExploderPrefab", spriteExploder.gameObject);
             }
             var gemPrestige = Consumable<ConsumablesButton>("ClaimPrestige", boosts, spriteExploder, ConsumablesButton.ConsumableType.ClaimPrestige, 50, 0);
@@ -435,23 +432,28 @@ namespace EmpirePenguins
             return button;
         }
 
+        // a list or shop entry: an Image as its container, and the button that is pressed down on it
+        private static void Pressable(Component entry, string buttonField)
+        {
+            entry.gameObject.AddComponent<Image>();
+            Set(entry, buttonField, Add<PressedDownButton>("Buy", entry.transform));
+        }
+
         private static ShopButton Shop(Transform parent, IAPKey key)
         {
             var shop = Add<ShopButton>(key.ToString(), parent);
-            shop.gameObject.AddComponent<Image>();
+            Pressable(shop, "button");
             Set(shop, "key", key);
-            Set(shop, "button", Add<PressedDownButton>("Buy", shop.transform));
             return shop;
         }
 
         private static T Consumable<T>(string name, Transform parent, SpriteExploder exploder, ConsumablesButton.ConsumableType type, int cost, int minutes) where T : ConsumablesButton
         {
             var button = Add<T>(name, parent);
-            button.gameObject.AddComponent<Image>();
+            Pressable(button, "button");
             button.consumableType = type;
             Set(button, "cost", cost);
             Set(button, "minutes", minutes);
-            Set(button, "button", Add<PressedDownButton>("Buy", button.transform));
             Set(button, "spriteExploderPrefab", exploder.gameObject);
             return button;
         }

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static EmpirePenguins.Tests.AdHelpers;
 
 namespace EmpirePenguins.Tests
 {
@@ -83,7 +82,7 @@ namespace EmpirePenguins.Tests
             Frames(2);
             Assert.NotEqual(0, BottomBarRaise);
 
-            Buy(IAPKey.RemoveAds);
+            BuyPaid(IAPKey.RemoveAds);
             Input.PressKey(KeyCode.Escape);
             int start = Log.Length;
             Frames(6);

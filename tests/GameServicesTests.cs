@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static EmpirePenguins.Tests.AdHelpers;
 
 namespace EmpirePenguins.Tests
 {
@@ -43,7 +42,7 @@ namespace EmpirePenguins.Tests
             Watch(ButtonOf(Field<DoubleProfitPopUp>(side, "WatchVideoPopUp"), "noBonusButton"));
             Assert.Contains(Analytics + "RewardAdvert, Type: ProfitMulti, ", Log);
 
-            Buy(IAPKey.Gems10);
+            BuyPaid(IAPKey.Gems10);
             Assert.Contains(Analytics + "Purchased IAP, IAP Bought - gems_10, ", Log);
 
             GiveMoney(1e22);

@@ -149,6 +149,27 @@ namespace EmpirePenguins.Tests
             return UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
         }
 
+        protected static void OpenShop()
+        {
+            Tap(Named("ShopButton"));
+            Frames(5);
+        }
+
+        /// <summary>Opens the shop and buys the product there, the store confirming the payment.</summary>
+        protected static void BuyPaid(IAPKey key)
+        {
+            OnePF.OpenIAB.ApproveNextPurchase();
+            OpenShop();
+            Tap(Field<PressedDownButton>(UnityEngine.Object.FindObjectsOfType<ShopButton>().First(b => b.IAPKEY == key), "button"));
+        }
+
+        /// <summary>Taps a button that plays a video, and waits for the loader (0.5 s) and the AdColony ad, which grants its reward.</summary>
+        protected static void Watch(Component button)
+        {
+            Host.Tap(button.gameObject);
+            Frames(10);
+        }
+
         protected static GameObject Child(Component parent, string name)
         {
             for (int i = 0; i < parent.transform.childCount; i++)

@@ -12,8 +12,7 @@ namespace EmpirePenguins.Tests
             StartGame();
             FinishTutorial();
             Player.GetGems(gems);
-            Tap(Named("ShopButton"));
-            Frames(5);
+            OpenShop();
             Tap(Named("BoostsTabTab"));
         }
 

@@ -3,7 +3,6 @@ using PopUps;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static EmpirePenguins.Tests.AdHelpers;
 
 namespace EmpirePenguins.Tests
 {
@@ -70,7 +69,7 @@ namespace EmpirePenguins.Tests
                 Assert.True(Loader.gameObject.activeSelf);
                 Tap(ButtonOf(Loader, "closeButton"));
 
-                Buy(IAPKey.RemoveAds);
+                BuyPaid(IAPKey.RemoveAds);
                 Assert.True(IAPContainer.Instance.IsPurchased(IAPKey.RemoveAds));
                 OpenPopUps(10);
                 Assert.False(Loader.gameObject.activeSelf);

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
-using static EmpirePenguins.Tests.AdHelpers;
 
 namespace EmpirePenguins.Tests
 {

@@ -8,15 +8,9 @@ namespace EmpirePenguins.Tests
 {
     public class PopUpTests : GameTest
     {
-        private static Button Named(string name)
+        private static PopUp OpenShopPopUp()
         {
-            return Object.FindObjectsOfType<Button>().Single(b => b.name == name);
-        }
-
-        private static PopUp OpenShop()
-        {
-            Tap(Named("ShopButton"));
-            Frames(5);
+            OpenShop();
             return Object.FindObjectsOfType<GemsTab>().Single().transform.parent.GetComponent<PopUp>();
         }
 
@@ -47,7 +41,7 @@ namespace EmpirePenguins.Tests
             Assert.Equal(1, Scale(settings));
             Assert.True(PopUpManager.Instance.IsPopUpPresent);
 
-            var shop = OpenShop();
+            var shop = OpenShopPopUp();
             Assert.True(Shown(shop));
             Assert.False(Shown(settings));
 
@@ -64,7 +58,7 @@ namespace EmpirePenguins.Tests
         {
             StartGame();
             FinishTutorial();
-            var shop = OpenShop();
+            var shop = OpenShopPopUp();
             Tap(Field<MultiPanelPopUp[]>(shop.GetComponent<MultiPanelPopUpManager>(), "panels")[1]);
             Tap(Field<PressedDownButton>(Object.FindObjectsOfType<ShopUpgradeButton>()[0], "upgradeButton"));
             Frames(5);
@@ -92,7 +86,7 @@ namespace EmpirePenguins.Tests
         {
             StartGame();
             FinishTutorial();
-            var shop = OpenShop();
+            var shop = OpenShopPopUp();
             var tabs = Field<MultiPanelPopUp[]>(shop.GetComponent<MultiPanelPopUpManager>(), "panels");
             Assert.True(tabs[0].PanelIsActive);
             Assert.False(tabs[1].PanelIsActive);

@@ -6,12 +6,11 @@ namespace EmpirePenguins.Tests
 {
     public class PurchaseTests : GameTest
     {
-        private void OpenShop()
+        private void StartShopping()
         {
             StartGame();
             FinishTutorial();
-            Tap(Named("ShopButton"));
-            Frames(5);
+            OpenShop();
         }
 
         private static ShopButton Shop(IAPKey key)
@@ -19,7 +18,7 @@ namespace EmpirePenguins.Tests
             return Named(key.ToString()).GetComponent<ShopButton>();
         }
 
-        private static void Buy(IAPKey key)
+        private static void TapBuy(IAPKey key)
         {
             Tap(Field<PressedDownButton>(Shop(key), "button"));
         }
@@ -27,17 +26,17 @@ namespace EmpirePenguins.Tests
         [Fact]
         public void AnUnpaidPurchaseGrantsNothingAndAConfirmedOneTakesEffect()
         {
-            OpenShop();
+            StartShopping();
             Assert.Equal("PRICE", Field<TMPro.TextMeshProUGUI>(Shop(IAPKey.Gems60), "priceText").text);
 
-            Buy(IAPKey.Gems60);
-            Buy(IAPKey.GreedIsGood);
+            TapBuy(IAPKey.Gems60);
+            TapBuy(IAPKey.GreedIsGood);
             Assert.Equal(0, Player.Gems);
             Assert.False(IAPContainer.Instance.IsPurchased(IAPKey.GreedIsGood));
             Assert.Contains("unpaid", Log);
 
             OpenIAB.ApproveNextPurchase();
-            Buy(IAPKey.Gems60);
+            TapBuy(IAPKey.Gems60);
             Assert.Equal(60, Player.Gems);
             Assert.Contains("Purchased IAP", Log);
 
@@ -46,9 +45,9 @@ namespace EmpirePenguins.Tests
             double returns = CostGenerator.Instance.GetReturns(RoomType.Cafe);
             double upgradeCost = Player.Upgrades[0].Upgrade_Cost;
             OpenIAB.ApproveNextPurchase();
-            Buy(IAPKey.GreedIsGood);
+            TapBuy(IAPKey.GreedIsGood);
             OpenIAB.ApproveNextPurchase();
-            Buy(IAPKey.MakeItRain);
+            TapBuy(IAPKey.MakeItRain);
             Frames(2);
 
             Assert.Equal(returns * 7 * 1.5, CostGenerator.Instance.GetReturns(RoomType.Cafe), 6);

@@ -4,7 +4,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static EmpirePenguins.Tests.AdHelpers;
 
 namespace EmpirePenguins.Tests
 {
