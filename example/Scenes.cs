@@ -118,6 +118,7 @@ namespace EmpirePenguins
             var quit = PopUp<PopUp>("QuitGamePrompt", PopUpType.ScreenOverlay, overlay);
             Button(quit.transform, "Yes", popUps.QuitGame);
             var rateMe = PopUp<PopUp>("EnjoyingGamePopUp", PopUpType.ScreenOverlay, overlay);
+            Button(rateMe.transform, "Rate", () => { PlayerData.Instance.AskedToRate = true; PluginInterface.NativeInstance.OpenStoreToRate(); rateMe.SetActive(false); });
             var removeAds = PopUp<PopUp>("RemoveAdsPopUp", PopUpType.Advert, advert);
             Shop(removeAds.transform, IAPKey.RemoveAds);
             Set(popUps, "QuitGamePrompt", quit);
@@ -231,9 +232,11 @@ namespace EmpirePenguins
             Pressable(investorButton, "button");
             Size(investorButton.transform, 1000, 200);
             Set(investorButton, "spriteExploderPrefab", spriteExploder.gameObject);
+            Get<MoneyText>(investorButton, "investorCost").money = false;
             Set(investors, "investorButtonPrefab", investorButton.gameObject);
             Set(investors, "spriteExploderPrefab", spriteExploder.gameObject);
             Set(investors, "InvestorWarningPopUp", investorWarning);
+            Get<MoneyText>(investors, "BuyAllText").money = false;
             var upgradesTabs = Tabs(upgradesPopUp, upgrades.gameObject, research.gameObject, investors.gameObject);
             Set(upgradesPopUp, "investorsTab", upgradesTabs[2].gameObject);
             var upgradesButton = Button(canvas, "UpgradesButton", () => upgradesPopUp.SetActive(true)).transform;
@@ -254,6 +257,8 @@ namespace EmpirePenguins
             Button(smallGain.transform, "Yes", () => { smallGain.SetActive(false); prestigeFinal.SetActive(true); });
             var prestigePopUp = PopUp<PopUp>("PrestigePopUp", PopUpType.Prestige, inGame);
             var prestige = prestigePopUp.gameObject.AddComponent<PrestigePanel>();
+            Get<MoneyText>(prestige, "currentPrestigeText").money = false;
+            Get<MoneyText>(prestige, "prestigeGainedText").money = false;
             Set(prestige, "warningPopUp", smallGain);
             Set(prestige, "prestigePopUp", prestigeFinal);
             Button(canvas, "PrestigeButton", () => prestigePopUp.SetActive(true));

@@ -51,6 +51,9 @@ namespace EmpirePenguins.Tests
         {
             OpenInvestors(11);
             Frames(1);
+            // costs in prestige points
+            Assert.EndsWith("name=\"Prestige\">10", Field<TMPro.TextMeshProUGUI>(Field<MoneyText>(Panel, "BuyAllText"), "value").text);
+            Assert.EndsWith("name=\"Prestige\">1", Field<TMPro.TextMeshProUGUI>(Field<MoneyText>(ButtonFor(InvestorType.Chill_Gates), "investorCost"), "value").text);
             Tap(Field<Button>(Panel, "BuyAllButton"));
 
             // six first levels at 1, then second levels at 2 while the points last

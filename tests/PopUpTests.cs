@@ -104,7 +104,7 @@ namespace EmpirePenguins.Tests
         }
 
         [Fact]
-        public void TheRateMePromptShowsOnTheNextStartOnceThereIsPrestigeAfterTheTutorial()
+        public void TheRateMePromptShowsOnEachStartOnceThereIsPrestigeAfterTheTutorialUntilRated()
         {
             StartGame();
             FinishTutorial();
@@ -113,6 +113,17 @@ namespace EmpirePenguins.Tests
             Assert.False(Shown(RateMe));
             Restart();
             Assert.True(Shown(RateMe));
+
+            // closed without rating, it asks again; rated, the store is opened and it asks no more
+            RateMe.SetActive(false);
+            Restart();
+            Assert.True(Shown(RateMe));
+            Tap(Child(RateMe, "Rate"));
+            Frames(5);
+            Assert.False(Shown(RateMe));
+            Assert.Contains("AndroidJavaObject com.torriro.unityplugins.notifications.NotificationManager.openStoreToRate()", Log);
+            Restart();
+            Assert.False(Shown(RateMe));
         }
 
         [Fact]

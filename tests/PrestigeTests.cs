@@ -26,8 +26,8 @@ namespace EmpirePenguins.Tests
         public void ClaimingResetsTheRoundAndKeepsTheAllTimeMoney()
         {
             var panel = OpenPrestige(1.1e22);
-            Assert.EndsWith(">0", Field<TMPro.TextMeshProUGUI>(Field<MoneyText>(panel, "currentPrestigeText"), "value").text);
-            Assert.EndsWith(">101", Field<TMPro.TextMeshProUGUI>(Field<MoneyText>(panel, "prestigeGainedText"), "value").text);
+            Assert.EndsWith("name=\"Prestige\">0", Field<TMPro.TextMeshProUGUI>(Field<MoneyText>(panel, "currentPrestigeText"), "value").text);
+            Assert.EndsWith("name=\"Prestige\">101", Field<TMPro.TextMeshProUGUI>(Field<MoneyText>(panel, "prestigeGainedText"), "value").text);
             Player.GetRoomPlayerData(RoomType.Cafe).roomsOwned = 50;
 
             Tap(Field<Button>(panel, "claimButton"));

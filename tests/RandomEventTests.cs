@@ -82,19 +82,24 @@ namespace EmpirePenguins.Tests
             StartPlaying();
             Player.GetRoomPlayerData(RoomType.Cafe).roomsOwned = 1;
             Restart();
-            var cafe = RoomOf(RoomType.Cafe);
-            var penguin = cafe.GetComponentsInChildren<NPC>().Single(npc => npc.selectedSkin == cafe.Peon1ID);
-            Assert.False(penguin.SpeechBubbleActive);
+            // the cheap upgrades owned, so that the earnings are the smaller part
+            while (Player.GetCheapestUpgrades(1) < CostGenerator.Instance.GetCashPerSecondTotal() * 3000)
+            {
+                RoomOf(Player.Upgrades[0].room_type).PurchaseUpgrade(Player.Upgrades[0], true);
+                Frames(1);
+            }
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<NPC>(), npc => npc.SpeechBubbleActive);
 
             Frames(41, 1f);
-            Assert.True(penguin.SpeechBubbleActive);
+            var penguin = UnityEngine.Object.FindObjectsOfType<NPC>().Single(npc => npc.SpeechBubbleActive);
+            double money = Player.Money;
             Tap(Field<Button>(penguin, "speechBubble"));
 
             Assert.False(penguin.SpeechBubbleActive);
             Assert.Equal(NPC.AnimState.BackFlip, penguin.state);
             // the low flat profit: 20 to 40 minutes of earnings, at most 0.9 to 1.3 times the cheapest upgrade
-            double perSecond = CostGenerator.Instance.GetCashPerSecondTotal(), cheapest = Player.GetCheapestUpgrades(1);
-            Assert.InRange(Player.Money, Math.Min(perSecond * 1200, cheapest * 0.9), Math.Min(perSecond * 2400, cheapest * 1.3));
+            double perSecond = CostGenerator.Instance.GetCashPerSecondTotal();
+            Assert.InRange(Player.Money - money, perSecond * 1200, perSecond * 2400);
         }
 
         [Fact]

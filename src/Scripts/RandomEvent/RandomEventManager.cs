@@ -81,7 +81,7 @@ namespace RandomEvents
         public static double GenerateLowFlatProfit()
         {
             double minutes = 20 + (UnityEngine.Random.Range(0f, 1f) * 20);
-            double bigProfit = CostGenerator.Instance.GetCashPerSecondTotal() * minutes;
+            double bigProfit = CostGenerator.Instance.GetCashPerSecondTotal() * minutes * 60;
 
             if (bigProfit == 0) return GenerateFlatProfit();
 
