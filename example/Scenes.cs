@@ -30,8 +30,8 @@ namespace EmpirePenguins
             AndroidJavaObject.Answers["fromNotification"] = -1;
             AndroidJavaObject.Answers["getBannerHeight"] = 150;
 
-            SceneManager.Register(0, "LoadingScreen", BuildLoadingScreen);
-            SceneManager.Register(1, "Game", BuildGame);
+            SceneManager.Register(0, BuildLoadingScreen);
+            SceneManager.Register(1, BuildGame);
         }
 
         /// <summary>Each active text widget, by object path.</summary>

@@ -35,10 +35,15 @@ namespace EmpirePenguins.Tests
             Assert.False(IAPContainer.Instance.IsPurchased(IAPKey.GreedIsGood));
             Assert.Contains("unpaid", Log);
 
+            Purchase bought = null;
+            OpenIABEventManager.purchaseSucceededEvent += p => bought = p;
             OpenIAB.ApproveNextPurchase();
             TapBuy(IAPKey.Gems60);
             Assert.Equal(60, Player.Gems);
             Assert.Contains("Purchased IAP", Log);
+            // consumed once: the store no longer owns it, so it grants nothing again
+            OpenIAB.consumeProduct(bought);
+            Assert.Equal(60, Player.Gems);
 
             Player.GetRoomPlayerData(RoomType.Cafe).roomsOwned = 1;
             Frames(2);
@@ -55,6 +60,16 @@ namespace EmpirePenguins.Tests
             Assert.Equal(0.5 * 1e8, new Marketing(0).Cost);
             Assert.Equal("BOUGHT", Field<TMPro.TextMeshProUGUI>(Shop(IAPKey.MakeItRain), "priceText").text);
             Assert.False(Field<PressedDownButton>(Shop(IAPKey.MakeItRain), "button").interactable);
+
+            // the store restores what it sold when the phone's record of it is gone
+            OpenIAB.ApproveNextPurchase();
+            IAPContainer.Instance.RequestPurchase(IAPKey.RemoveAds);
+            PlayerPrefs.SetInt("AVPurchase" + IAPContainer.Instance.GetIAP(IAPKey.RemoveAds).androidSKU, 0);
+            Assert.False(IAPContainer.Instance.IsPurchased(IAPKey.RemoveAds));
+            Tap(Named("SettingsButton"));
+            Tap(ButtonOf(Object.FindObjectsOfType<SettingsPanel>()[0], "restoreButton"));
+            Assert.True(IAPContainer.Instance.IsPurchased(IAPKey.RemoveAds));
+            Assert.Equal(60, Player.Gems);
         }
     }
 }

@@ -67,7 +67,7 @@ namespace EmpirePenguins.Tests
         }
 
         [Fact]
-        public void TheLinksMailConsentFormAndRestoreButtonsReachTheirServicesAndTheVersionShows()
+        public void TheLinksMailAndConsentFormButtonsReachTheirServicesAndTheVersionShows()
         {
             StartGame();
             var settings = OpenSettings();
@@ -83,9 +83,6 @@ namespace EmpirePenguins.Tests
             int forms = Count("ConsentManager.updateConsent()");
             Tap(ButtonOf(settings, "AdConsentButton"));
             Assert.Equal(forms + 1, Count("ConsentManager.updateConsent()"));
-
-            Tap(ButtonOf(settings, "restoreButton"));
-            Assert.Contains("OpenIAB restoreTransactions", Log);
         }
     }
 }

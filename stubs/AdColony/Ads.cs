@@ -96,7 +96,7 @@ namespace AdColony
 
     public enum AdOrientationType
     {
-        AdColonyOrientationPortrait, AdColonyOrientationLandscape, AdColonyOrientationAll
+        AdColonyOrientationPortrait, AdColonyOrientationAll
     }
 
     public class AppOptions

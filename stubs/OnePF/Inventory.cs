@@ -50,7 +50,7 @@ namespace OnePF
     {
         public string Sku { get; private set; }
 
-        public Purchase(string sku)
+        internal Purchase(string sku)
         {
             Sku = sku;
         }

@@ -1,4 +1,5 @@
-// Stand-in for the OpenIAB billing plug-in (OnePF): the store answers unpaid unless a test approves the next purchase.
+// Stand-in for the OpenIAB billing plug-in (OnePF): the store answers unpaid unless a test approves the next purchase,
+// and consumes or restores only the purchases it issued.
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +14,7 @@ namespace OnePF
         static readonly Dictionary<string, Dictionary<string, string>> fromStore = new Dictionary<string, Dictionary<string, string>>();
         static string store = OpenIAB_Android.STORE_GOOGLE;
         static int approvedPurchases;
+        static readonly List<Purchase> issued = new List<Purchase>();
 
         // Test only: the store confirms payment for the next purchase (each call approves one).
         public static void ApproveNextPurchase()
@@ -65,29 +67,35 @@ namespace OnePF
                 return;
             }
             approvedPurchases--;
-            OpenIABEventManager.RaisePurchaseSucceeded(new Purchase(gameSku));
+            var purchase = new Purchase(gameSku);
+            issued.Add(purchase);
+            OpenIABEventManager.RaisePurchaseSucceeded(purchase);
         }
 
         public static void consumeProduct(Purchase purchase)
         {
-            if (purchase == null)
+            if (!issued.Remove(purchase))
             {
-                OpenIABEventManager.RaiseConsumePurchaseFailed("No purchase");
+                OpenIABEventManager.RaiseConsumePurchaseFailed("Not owned: " + purchase);
                 return;
             }
             OpenIABEventManager.RaiseConsumePurchaseSucceeded(purchase);
         }
 
-        // Nothing has been bought from this store before, so nothing is restored.
+        // Each purchase issued and not consumed is owned, and restored.
         public static void restoreTransactions()
         {
-            UnityEngine.Debug.Log("OpenIAB restoreTransactions: nothing to restore");
+            foreach (var purchase in issued.ToArray())
+            {
+                OpenIABEventManager.RaiseTransactionRestored(purchase.Sku);
+            }
         }
 
-        // The host starts over: no approvals, no sku maps, no listeners.
+        // The host starts over: no approvals, no purchases, no sku maps, no listeners.
         internal static void Reset()
         {
             approvedPurchases = 0;
+            issued.Clear();
             toStore.Clear();
             fromStore.Clear();
             OpenIABEventManager.Reset();

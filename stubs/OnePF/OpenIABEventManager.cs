@@ -62,5 +62,10 @@ namespace OnePF
         {
             consumePurchaseFailedEvent?.Invoke(error);
         }
+
+        internal static void RaiseTransactionRestored(string sku)
+        {
+            transactionRestoredEvent?.Invoke(sku);
+        }
     }
 }

@@ -1,27 +1,12 @@
-// Stand-in for the Spine runtime's skeleton (not rendered): holds the skin and the flip only.
+// Stand-in for the Spine runtime's skeleton (not rendered): holds the flip only; skins are set and not drawn.
 namespace Spine
 {
     public class Skeleton
     {
-        public Skin Skin { get; private set; }
         public bool FlipX { get; set; }
 
         public void SetSkin(string skinName)
         {
-            if (Skin == null || Skin.Name != skinName)
-            {
-                Skin = skinName == null ? null : new Skin(skinName);
-            }
-        }
-    }
-
-    public class Skin
-    {
-        public string Name { get; private set; }
-
-        public Skin(string name)
-        {
-            Name = name;
         }
     }
 }

@@ -205,12 +205,10 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                Type required = require.m_Type0;
+                if (go.GetComponent(required) == null)
                 {
-                    if (required != null && go.GetComponent(required) == null)
-                    {
-                        AddComponent(go, required.IsAbstract && typeof(Graphic).IsAssignableFrom(required) ? typeof(Image) : required);
-                    }
+                    AddComponent(go, required.IsAbstract && typeof(Graphic).IsAssignableFrom(required) ? typeof(Image) : required);
                 }
             }
             Component component = CreateComponent(go, type);

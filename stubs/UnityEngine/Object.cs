@@ -92,11 +92,6 @@ namespace UnityEngine
             return !CompareBaseObjects(exists, null);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, false);
-        }
-
         public static Object Instantiate(Object original, Transform parent)
         {
             return Cloner.Instantiate(original, parent, true, false);
@@ -105,11 +100,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
         {
             return Cloner.Instantiate(original, parent, true, instantiateInWorldSpace);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object

@@ -3,12 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Threading;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         // Host API: what the phone answers, by method (or static field) name.
         public static readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
@@ -38,10 +37,6 @@ namespace UnityEngine
         public T GetStatic<T>(string fieldName)
         {
             return Answer<T>(fieldName, new object[0]);
-        }
-
-        public void Dispose()
-        {
         }
 
         public override string ToString()
@@ -155,11 +150,6 @@ namespace UnityEngine
                     return m_Bytes;
                 }
             }
-        }
-
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(bytes); }
         }
 
         public void LoadImageIntoTexture(Texture2D texture)

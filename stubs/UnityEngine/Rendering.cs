@@ -80,15 +80,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField]
-        private bool m_Enabled = true;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
-
         // World bounds: the object's rect (RectTransform size and pivot) scaled and placed at its position.
         public Bounds bounds
         {
@@ -111,19 +102,10 @@ namespace UnityEngine
         [SerializeField]
         private Sprite m_Sprite;
 
-        [SerializeField]
-        private Color m_Color = Color.white;
-
         public Sprite sprite
         {
             get { return m_Sprite; }
             set { m_Sprite = value; }
-        }
-
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
         }
     }
 

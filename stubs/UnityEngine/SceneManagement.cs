@@ -9,22 +9,15 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         private readonly int m_BuildIndex;
-        private readonly string m_Name;
 
-        internal Scene(int buildIndex, string name)
+        internal Scene(int buildIndex)
         {
             m_BuildIndex = buildIndex;
-            m_Name = name;
         }
 
         public int buildIndex
         {
             get { return m_BuildIndex; }
-        }
-
-        public string name
-        {
-            get { return m_Name; }
         }
     }
 
@@ -37,16 +30,16 @@ namespace UnityEngine.SceneManagement
             public AsyncOperation Operation;
         }
 
-        private static readonly Dictionary<int, KeyValuePair<string, Action>> s_Scenes = new Dictionary<int, KeyValuePair<string, Action>>();
+        private static readonly Dictionary<int, Action> s_Scenes = new Dictionary<int, Action>();
         private static readonly List<PendingLoad> s_Pending = new List<PendingLoad>();
-        private static Scene s_Active = new Scene(-1, "");
+        private static Scene s_Active = new Scene(-1);
 
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         // Host API: the method that builds the scene with this build index.
-        public static void Register(int buildIndex, string name, Action build)
+        public static void Register(int buildIndex, Action build)
         {
-            s_Scenes[buildIndex] = new KeyValuePair<string, Action>(name, build);
+            s_Scenes[buildIndex] = build;
         }
 
         public static Scene GetActiveScene()
@@ -110,17 +103,17 @@ namespace UnityEngine.SceneManagement
 
         private static void Load(int buildIndex)
         {
-            KeyValuePair<string, Action> scene = s_Scenes[buildIndex];
+            Action build = s_Scenes[buildIndex];
             foreach (GameObject root in Host.s_Objects.Where(g => g.transform.m_Parent == null && !g.m_DontDestroyOnLoad).ToArray())
             {
                 Host.DestroyNow(root, true);
             }
             Scene previous = s_Active;
-            s_Active = new Scene(buildIndex, scene.Key);
+            s_Active = new Scene(buildIndex);
             Host.s_Building = true;
             try
             {
-                scene.Value();
+                build();
             }
             catch (Exception ex)
             {
@@ -149,7 +142,7 @@ namespace UnityEngine.SceneManagement
         {
             s_Scenes.Clear();
             s_Pending.Clear();
-            s_Active = new Scene(-1, "");
+            s_Active = new Scene(-1);
         }
     }
 }
