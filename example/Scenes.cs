@@ -29,6 +29,7 @@ namespace EmpirePenguins
             // the phone's state, as the plug-ins answer it
             AndroidJavaObject.Answers["fromNotification"] = -1;
             AndroidJavaObject.Answers["getBannerHeight"] = 150;
+            AndroidJavaObject.Answers["isBannerShown"] = true;
 
             SceneManager.Register(0, BuildLoadingScreen);
             SceneManager.Register(1, BuildGame);

@@ -74,15 +74,17 @@ namespace EmpirePenguins.Tests
                 Host.Frame(deltaTime);
         }
 
-        /// <summary>Runs frames until the shops' cost calculations (worker threads) are done.</summary>
+        /// <summary>Runs frames until the shops' cost calculations (worker threads) that the frames start have ended, so that each price is current.</summary>
         protected static void Settle()
         {
-            for (int i = 0; i < 200 && CostGenerator.Instance != null && Enum.GetValues(typeof(RoomType)).Cast<RoomType>().Any(CostGenerator.Instance.IsCalculatingCost); i++)
+            for (int i = 0; i < 200 && CostGenerator.Instance != null; i++)
             {
-                Thread.Sleep(5);
                 Host.Frame(0.02f);
+                if (!Field<System.Collections.Generic.Dictionary<RoomType, CostGenerator.RoomCost>>(CostGenerator.Instance, "roomCosts").Values
+                    .Any(cost => Field<Thread>(cost, "calculationThread")?.IsAlive == true))
+                    return;
+                Thread.Sleep(5);
             }
-            Host.Frame(0.02f);
         }
 
         protected static void Tap(Component target)

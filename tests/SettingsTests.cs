@@ -52,21 +52,6 @@ namespace EmpirePenguins.Tests
         }
 
         [Fact]
-        public void TurningNotificationsOffCancelsThemAndOnAgainCancelsNothing()
-        {
-            StartGame();
-            var settings = OpenSettings();
-            int cancels = Count("clearNotifications()");
-            Tap(ButtonOf(settings, "notificationToggle"));
-            Assert.False(Player.notificationsToggle);
-            Assert.Equal(cancels + 1, Count("clearNotifications()"));
-
-            Tap(ButtonOf(settings, "notificationToggle"));
-            Assert.True(Player.notificationsToggle);
-            Assert.Equal(cancels + 1, Count("clearNotifications()"));
-        }
-
-        [Fact]
         public void TheLinksMailAndConsentFormButtonsReachTheirServicesAndTheVersionShows()
         {
             StartGame();

@@ -39,7 +39,7 @@ namespace EmpirePenguins.Tests
             StartGame();
             GiveMoney(1234);
             Host.Focus(false);
-            Assert.True(File.Exists(SaveFile));
+            Assert.Equal(1234, BinarySerializeSave.Load<SaveData>(SaveFile).money);
 
             GiveMoney(5678);
             Restart();

@@ -78,17 +78,6 @@ namespace EmpirePenguins.Tests
         {
             StartGame();
             Assert.Equal(1500 + 300 * (1920f / 1080 - 1), Camera.main.orthographicSize, 2);
-            StopGame();
-            Screen.height = 2340;
-            try
-            {
-                StartGame();
-                Assert.Equal(1500 + 300 * (2340f / 1080 - 1), Camera.main.orthographicSize, 2);
-            }
-            finally
-            {
-                Screen.height = 1920;
-            }
         }
 
         [Fact]

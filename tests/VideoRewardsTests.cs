@@ -63,6 +63,7 @@ namespace EmpirePenguins.Tests
             Frames(8);
             Assert.False(loader.gameObject.activeSelf);
             Assert.InRange(BoostHoursLeft, 2.99, 3);
+            Assert.Contains("GoogleAnalyticsManager.logEvent(RewardAdvert, Type: ProfitMulti, ", Log);
             Assert.True(Field<GameObject>(popUp, "extendBonusParent").activeSelf);
 
             Watch(ButtonOf(popUp, "extendBonusButton"));

@@ -9,8 +9,8 @@ namespace EmpirePenguins.Tests
     {
         private ProfitSinceAway WelcomeBack { get { return Field<ProfitSinceAway>(Player, "WelcomeBackPopUp"); } }
 
-        // a cafe with a manager, left alone for ten minutes
-        private double ComeBackAfterTenMinutes(int gems)
+        // a cafe with a manager, left alone for that long
+        private double ComeBackAfter(TimeSpan away, int gems)
         {
             StartGame();
             var cafe = Player.GetRoomPlayerData(RoomType.Cafe);
@@ -21,8 +21,8 @@ namespace EmpirePenguins.Tests
 
             string file = Path.Combine(DataPath, "saveData");
             var save = BinarySerializeSave.Load<SaveData>(file);
-            save.timeLastOn = DateTime.Now.AddMinutes(-10);
-            save.rooms[RoomType.Cafe].dateTimeLastOpened = DateTime.Now.AddMinutes(-10);
+            save.timeLastOn = DateTime.Now - away;
+            save.rooms[RoomType.Cafe].dateTimeLastOpened = DateTime.Now - away;
             BinarySerializeSave.Save(save, file);
             StartGame();
             Frames(10);
@@ -32,7 +32,7 @@ namespace EmpirePenguins.Tests
         [Fact]
         public void EarningsWhileAwayAreAddedAndShownWithTheTimeAway()
         {
-            double money = ComeBackAfterTenMinutes(0);
+            double money = ComeBackAfter(TimeSpan.FromMinutes(10), 0);
 
             // 600 s of a cafe paying 60 every 3 s
             Assert.InRange(money, 11000, 12100);
@@ -47,7 +47,7 @@ namespace EmpirePenguins.Tests
         [Fact]
         public void TheGemButtonTriplesTheEarningsForThreeGems()
         {
-            double money = ComeBackAfterTenMinutes(3);
+            double money = ComeBackAfter(TimeSpan.FromMinutes(10), 3);
 
             Tap(ButtonOf(WelcomeBack, "gemButton"));
             var confirm = Field<PopUps.SpendGemsPopUp>(Player, "spendGemsPopUp");
@@ -61,11 +61,7 @@ namespace EmpirePenguins.Tests
         [Fact]
         public void LessThanAMinuteAwayShowsNothing()
         {
-            StartGame();
-            var cafe = Player.GetRoomPlayerData(RoomType.Cafe);
-            cafe.roomsOwned = 1;
-            cafe.autoBuy = true;
-            Restart();
+            ComeBackAfter(TimeSpan.FromSeconds(55), 0);
             Assert.False(Shown(WelcomeBack));
         }
     }
