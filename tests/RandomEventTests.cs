@@ -97,7 +97,7 @@ namespace EmpirePenguins.Tests
 
             Assert.False(penguin.SpeechBubbleActive);
             Assert.Equal(NPC.AnimState.BackFlip, penguin.state);
-            // the low flat profit: 20 to 40 minutes of earnings, at most 0.9 to 1.3 times the cheapest upgrade
+            // the low flat profit: 20 to 40 minutes of earnings, here less than its cap of 0.9 to 1.3 times the cheapest upgrade
             double perSecond = CostGenerator.Instance.GetCashPerSecondTotal();
             Assert.InRange(Player.Money - money, perSecond * 1200, perSecond * 2400);
         }
