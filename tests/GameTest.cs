@@ -20,6 +20,7 @@ namespace EmpirePenguins.Tests
         protected readonly string DataPath;
         private readonly TextWriter console = Console.Out;
         private readonly StringWriter log = new StringWriter();
+        private readonly TextWriter output;
 
         protected GameTest()
         {
@@ -27,7 +28,8 @@ namespace EmpirePenguins.Tests
             Directory.CreateDirectory(DataPath);
             Application.persistentDataPath = DataPath;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Console.SetOut(TextWriter.Synchronized(log));
+            output = TextWriter.Synchronized(log);
+            Console.SetOut(output);
             Host.Reset();
             Scenes.Register();
         }
@@ -40,7 +42,8 @@ namespace EmpirePenguins.Tests
             Directory.Delete(DataPath, true);
         }
 
-        protected string Log { get { return log.ToString(); } }
+        // the cost threads write while a test reads: it reads under the lock that their writes take
+        protected string Log { get { lock (output) return log.ToString(); } }
 
         protected static PlayerData Player { get { return PlayerData.Instance; } }
 
@@ -114,6 +117,13 @@ namespace EmpirePenguins.Tests
         {
             Player.UpdateMoney(money - Player.Money);
             Settle();
+        }
+
+        /// <summary>Stops every shop, so that none pays by the clock (DateTime.Now) while the test compares money exactly.</summary>
+        protected static void StopShops()
+        {
+            foreach (var room in Player.GameRooms)
+                room.enabled = false;
         }
 
         protected static void FinishTutorial()

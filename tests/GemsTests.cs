@@ -44,6 +44,7 @@ namespace EmpirePenguins.Tests
             cafe.roomsOwned = 1;
             cafe.autoBuy = true;
             Frames(2);
+            StopShops();
             double money = Player.Money;
 
             Tap(Field<PressedDownButton>(Named("TimeWarp1Day").GetComponent<ConsumablesButton>(), "button"));

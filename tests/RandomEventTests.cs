@@ -108,6 +108,8 @@ namespace EmpirePenguins.Tests
             StartPlaying();
             var apartments = Player.GetRoomPlayerData(RoomType.Apartment);
             apartments.roomsOwned = 5;
+            // a free manager would otherwise pay by the clock while the options are checked
+            StopShops();
             var seen = new HashSet<string>();
             for (int i = 0; i < 200 && seen.Count < 5; i++)
             {

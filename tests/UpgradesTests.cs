@@ -18,6 +18,7 @@ namespace EmpirePenguins.Tests
             FinishTutorial();
             Player.GetRoomPlayerData(RoomType.Apartment).roomsOwned = 1;
             Player.GetRoomPlayerData(RoomType.Cafe).roomsOwned = 1;
+            StopShops();
             OpenUpgradesPopUp();
         }
 

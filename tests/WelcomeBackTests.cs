@@ -26,6 +26,7 @@ namespace EmpirePenguins.Tests
             BinarySerializeSave.Save(save, file);
             StartGame();
             Frames(10);
+            StopShops();
             return Player.Money;
         }
 
