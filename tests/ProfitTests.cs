@@ -5,7 +5,7 @@ namespace EmpirePenguins.Tests
 {
     public class ProfitTests : GameTest
     {
-        // an apartment takes 0.6 s of real time and pays 1 a room
+        // an apartment takes 0.6 s of real time (1 s with a manager) and pays 1 a room
         private static void WaitForTheApartment()
         {
             Thread.Sleep(700);
@@ -45,6 +45,7 @@ namespace EmpirePenguins.Tests
             Frames(1);
             WaitForTheApartment();
             WaitForTheApartment();
+            WaitForTheApartment();
             Assert.True(Player.Money >= 10);
         }
 
@@ -56,6 +57,13 @@ namespace EmpirePenguins.Tests
             apartment.OpenRoom();
             WaitForTheApartment();
             Assert.Equal(10, Player.Money);
+
+            // tapped a minute ago, boosted for the last half of it: the one run it completed is doubled
+            apartment.OpenRoom();
+            apartment.RoomSaveData.dateTimeLastOpened = System.DateTime.Now.AddMinutes(-1);
+            Save.adBoostStart = System.DateTime.Now.AddSeconds(-30);
+            Frames(1);
+            Assert.Equal(20, Player.Money);
         }
 
         [Fact]

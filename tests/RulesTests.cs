@@ -66,9 +66,9 @@ namespace EmpirePenguins.Tests
             Assert.Equal(7, new Investor(InvestorType.Elon_Tusk) { count = 3 }.CostTotal);
 
             var save = new SaveData { AllTimeMoney = 128e8, ExtraPrestige = 5 };
-            save.investors.Add(new Investor(InvestorType.Chill_Gates) { count = 2 });
+            save.investors[(int)InvestorType.Chill_Gates].count = 2;
             Assert.Equal(4, save.CashToPrestige(), 6);
-            save.investors[0].count = 3;
+            save.investors[(int)InvestorType.Chill_Gates].count = 3;
             Assert.Equal(0, save.CashToPrestige(), 6);
 
             // nothing bought leaves the game as it is
@@ -97,6 +97,16 @@ namespace EmpirePenguins.Tests
             Assert.Equal(25, new Marketing(39).Percent);
             Assert.Equal(30, new Marketing(40).Percent);
             Assert.Equal(95, new Outsourcing(10000).Percent);
+
+            // each level adds its own percent; outsourcing stops at 95 %
+            Assert.Equal(1, Marketing.GenerateMarketing(40) / (Math.Pow(1.25, 40) * 1.3), 6);
+            Assert.Equal(1, Outsourcing.GenerateOutsourcing(30) / (Math.Pow(2, 30) / 0.45), 5);
+            Assert.NotEqual(double.MaxValue, Outsourcing.GenerateOutsourcing(300));
+
+            // synergy levels 0 to 12: only level 3 (every apartment) raises the restaurant
+            Save.synergy = 12;
+            Player.GetRoomPlayerData(RoomType.Apartment).roomsOwned = 10;
+            Assert.Equal(1.7, Synergy.GenerateSynergyMulti(Player.GetRoomGameData(RoomType.Restaurant)), 6);
             Assert.Equal(60 + 15 * 4, new Synergy(4).Duration);
             Assert.Equal("Every Apartment increases all Science Center profits by 7%", new Synergy(9).ResearchDescription);
             Assert.Equal(1, Research.HurryUpCost(1, 1e9));

@@ -57,6 +57,35 @@ namespace EmpirePenguins.Tests
         }
 
         [Fact]
+        public void ASaveMissingAShopStartsTheRoundAgainKeepingTheGemsAndOneSetOfInvestors()
+        {
+            StartGame();
+            Player.GetGems(7);
+            StopGame();
+            var save = BinarySerializeSave.Load<SaveData>(SaveFile);
+            save.rooms.Remove(RoomType.Bank);
+            BinarySerializeSave.Save(save, SaveFile);
+
+            StartGame();
+            Assert.Equal(10, Save.rooms.Count);
+            Assert.Equal(7, Player.Gems);
+            Assert.Same(Save.investors.Single(i => i.type == InvestorType.Aunt_Arctica), Player.GetInvestor(InvestorType.Aunt_Arctica));
+        }
+
+        [Fact]
+        public void ASecondCopyOfAManagerDestroysOnlyItself()
+        {
+            StartGame();
+            var player = Player;
+            var costs = CostGenerator.Instance;
+            new GameObject("PlayerData").AddComponent<PlayerData>();
+            new GameObject("CostGenerator").AddComponent<CostGenerator>();
+            Frames(2);
+            Assert.Same(player, PlayerData.Instance);
+            Assert.Same(costs, CostGenerator.Instance);
+        }
+
+        [Fact]
         public void TheProgramStartsPrintsTheScreenAndItsNextRunLoadsTheSave()
         {
             string first = RunProgram();

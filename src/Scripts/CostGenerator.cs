@@ -836,7 +836,7 @@ public class CostGenerator : MonoBehaviour
         double synergyBonus = roomSaveData.SynergyMulti;
         double ims_bonus = PlayerData.Instance.MarketingMulti;
 
-        double mr_bonus = ((1 + (Investor.InvestorMulti(InvestorType.Marc_Iceberg,
+        double mr_bonus = PlayerData.Instance.GetInvestor(InvestorType.Marc_Iceberg) == null ? 1 : ((1 + (Investor.InvestorMulti(InvestorType.Marc_Iceberg,
                         PlayerData.Instance.GetInvestor(InvestorType.Marc_Iceberg).count) * PlayerData.Instance.Prestige * 0.01) ));
         double prestigious = 1 + (((PlayerData.Instance.OwnsShopUpgrade(ShopUpgrade.Prestigious) && (PlayerData.Instance.Prestige > 1) ? (.25 * PlayerData.Instance.Prestige) : 0)));
         
@@ -849,7 +849,7 @@ public class CostGenerator : MonoBehaviour
         double makeItRain = IAPContainer.Instance.IsPurchased(IAPKey.MakeItRain) ? 1.5 : 1;
         double greedIsGoodMulti = IAPContainer.Instance.IsPurchased(IAPKey.GreedIsGood) ? 7 : 1;
         //Multiply by investor 1 (cafe text) and investor 2 (mall text) multipliers 
-        multiplier *= (AL_Bonus * cafeBonus * synergyBonus * ims_bonus * roomSaveData.profitMulti * unlockMod * speedUpBonus * mr_bonus * prestigious * gig);
+        multiplier *= (AL_Bonus * cafeBonus * synergyBonus * ims_bonus * roomSaveData.profitMulti * unlockMod * speedUpBonus * mr_bonus * prestigious * gig * upBonus * cheapApartment * makeItRain);
         multiplier = IcyUtils.Utilities.FixMassiveDouble(multiplier);
         return multiplier;
 
@@ -869,6 +869,7 @@ public class CostGenerator : MonoBehaviour
 
     private void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 }

@@ -407,7 +407,11 @@ public class PlayerData : MonoBehaviour
         var highestMoney = saveData.highestMoney;
         var ATM = saveData.AllTimeMoney;
         var tutorial = saveData.tutorialPhase;
+        var gems = Gems;
         ResetPlayerData();
+        GetGems(gems);
+        InvestorsDict.Clear();
+        LoadMissingInvestors();
         saveData.money = money;
         saveData.highestMoney = highestMoney;
         saveData.tutorialPhase = tutorial;
@@ -749,6 +753,8 @@ public class PlayerData : MonoBehaviour
 
     void OnDestroy()
     {
+        if (instance != this)
+            return;
         SavePlayerData();
         instance = null;
         PluginInterface.AdmobInstance.HideBanner();

@@ -312,7 +312,7 @@ public class Room : MonoBehaviour
             }
 
             try {
-                RoomSaveData.percentComplete += (time.Subtract(RoomSaveData.dateTimeLastOpened).TotalSeconds / TimeTaken);
+                RoomSaveData.percentComplete += (time.Subtract(RoomSaveData.dateTimeLastOpened).TotalSeconds / timeTaken);
             }
             catch(Exception e) {
                 if (e.ToString().Contains("Overflow")) {
@@ -366,7 +366,7 @@ public class Room : MonoBehaviour
 						DateTime end = (playerData.AdBoostEnd < time) ? playerData.AdBoostEnd : time;
                         try
                         {
-                            adBoostCount = (long)(end.Subtract(start).TotalSeconds / TimeTaken);
+                            adBoostCount = (long)(end.Subtract(start).TotalSeconds / timeTaken);
                         }
 
                         catch (Exception e) {
@@ -377,6 +377,7 @@ public class Room : MonoBehaviour
                         }
 					}
 
+					adBoostCount = Math.Min(adBoostCount, extraCount);
 					extraCount -= adBoostCount;
 
 					amount += GainReturns(adBoostCount, true);

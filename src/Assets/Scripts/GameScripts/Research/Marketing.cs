@@ -25,7 +25,7 @@ public class Marketing : Research {
         // This mutli has no max
         double profit = 1;
         for (long i = 0; i <= index; i++) {
-            profit *= 1 + ((basePercent + 5 * Mathf.FloorToInt(index / 40)) / 100d);
+            profit *= 1 + ((basePercent + 5 * Mathf.FloorToInt(i / 40)) / 100d);
             if (double.IsInfinity(profit) || double.IsNaN(profit) || profit >= double.MaxValue) {
                 return double.MaxValue;
             }

@@ -27,7 +27,7 @@ public class Outsourcing : Research
         double multi = 1;
         // hopfully this loop isnt too heavy
         for (long i = 0; i <= index; i++) {
-            double percent = 1 - IcyUtils.Utilities.Clamp((50d + 5d * Mathf.FloorToInt(index / 30)) * 0.01f, 0, 1);
+            double percent = 1 - IcyUtils.Utilities.Clamp((50d + 5d * Mathf.Min(Mathf.FloorToInt(i / 30), 9)) * 0.01f, 0, 1);
             double o = multi * percent;
             double n = multi / o;
             multi *= n;

@@ -32,6 +32,8 @@ public class Synergy : Research {
         double synergyMulti = 1f;
         long synergyLevel = PlayerData.Instance.SynergyLevelBonus;
         double synergyPercentage = percent * 0.01f;
+        // the levels that affect this room are those of its type, RoomCount apart
+        synergyLevel -= ((synergyLevel - (int)roomData.roomType) % RoomCount + RoomCount) % RoomCount;
 
         // for every room that this effects
         for (; synergyLevel >= (int)roomData.roomType; synergyLevel -= RoomCount) {

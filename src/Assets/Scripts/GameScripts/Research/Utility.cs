@@ -9,7 +9,7 @@ public class Utility : Research {
     public override void RefreshData(long index) {
         this.cost = GenerateCost(index);
         duration = (15 * index) + 60;
-        percent = basePercent + 5 * Mathf.FloorToInt(index / 50);
+        percent = basePercent + 5 * Mathf.FloorToInt(index / 500);
     }
 
     public override string ResearchDescription {
@@ -29,7 +29,7 @@ public class Utility : Research {
 
         for (int i = 0; i <= index; i++) {
             // Every 500 levels it should also be increased
-            double percent = (basePercent + 5 * Mathf.Floor(index / 500f)) * 0.01f;
+            double percent = (basePercent + 5 * Mathf.Floor(i / 500f)) * 0.01f;
             double valueThatICantUnderstand = 1 - percent;
             double profitMulti = 1 / valueThatICantUnderstand;
             if (roomData.baseTimeTaken / speed <= 1f) {

@@ -12,9 +12,9 @@ public class SaveData
     public SaveData()
     {
         investors = new List<Investor>(Enum.GetValues(typeof(InvestorType)).Length);
-        for (int i = 0; i < investors.Count; i++)
+        for (int i = 0; i < investors.Capacity; i++)
         {
-            investors[i].type = (InvestorType)i;
+            investors.Add(new Investor((InvestorType)i));
         }
     }
 
