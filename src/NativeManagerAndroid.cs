@@ -50,7 +50,7 @@ public partial class PluginInterface
 		
 		private double GetTime(DateTime when)
 		{
-			return (when - new DateTime(1970, 1, 1, 0, 0, 0)).TotalSeconds;
+			return (when.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
 		}
 
         public override void OpenStoreToRate()

@@ -20,31 +20,43 @@ namespace EmpirePenguins.Tests
 
         private static long Seconds(DateTime when)
         {
-            return (long)(when - new DateTime(1970, 1, 1)).TotalSeconds;
+            return (long)(when.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalSeconds;
         }
 
         [Fact]
         public void PausingSchedulesTheNotificationsAndResumingFromOneCancelsThemAndLogsIt()
         {
-            StartGame();
-            FinishTutorial();
-            Player.AddToAdBoost();
-            Player.RetrievedDaily30MinTimeWarp();
+            // a phone away from UTC: the plug-in still takes seconds since 1970 UTC
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Kolkata");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                StartGame();
+                FinishTutorial();
+                Player.AddToAdBoost();
+                Player.RetrievedDaily30MinTimeWarp();
 
-            int start = Log.Length;
-            Host.Pause(true);
-            var scheduled = Scheduled(Log.Substring(start));
-            Assert.Equal(4, scheduled.Count);
-            Assert.Equal(Seconds(DateTime.Today.AddDays(3).AddHours(13)), scheduled[6]); // three days away, no managers
-            Assert.Equal(Seconds(DateTime.Today.AddDays(1).AddHours(8.5)), scheduled[0]); // daily at 8:30
-            Assert.Equal(Seconds(Player.AdBoostEnd.AddMinutes(-5)), scheduled.Single(n => n.Key == 3 || n.Key == 4).Value);
-            Assert.InRange(scheduled.Single(n => n.Key == 1 || n.Key == 2).Value - Seconds(DateTime.Now.AddDays(1)), -2, 0);
+                int start = Log.Length;
+                Host.Pause(true);
+                var scheduled = Scheduled(Log.Substring(start));
+                Assert.Equal(4, scheduled.Count);
+                Assert.Equal(Seconds(DateTime.Today.AddDays(3).AddHours(13)), scheduled[6]); // three days away, no managers
+                Assert.Equal(Seconds(DateTime.Today.AddDays(1).AddHours(8.5)), scheduled[0]); // daily at 8:30
+                Assert.Equal(Seconds(Player.AdBoostEnd.AddMinutes(-5)), scheduled.Single(n => n.Key == 3 || n.Key == 4).Value);
+                Assert.InRange(scheduled.Single(n => n.Key == 1 || n.Key == 2).Value - Seconds(DateTime.Now.AddDays(1)), -2, 0);
 
-            AndroidJavaObject.Answers["fromNotification"] = 1;
-            start = Log.Length;
-            Host.Pause(false);
-            Assert.Contains(Plugin + "clearNotifications()", Log.Substring(start));
-            Assert.Contains("Open From Notification - DailyTimeWarp_A", Log.Substring(start));
+                AndroidJavaObject.Answers["fromNotification"] = 1;
+                start = Log.Length;
+                Host.Pause(false);
+                Assert.Contains(Plugin + "clearNotifications()", Log.Substring(start));
+                Assert.Contains("Open From Notification - DailyTimeWarp_A", Log.Substring(start));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
 
         [Fact]
