@@ -61,9 +61,9 @@ public partial class PluginInterface
 		{
 			get
 			{
-				if(PlayerPrefs.HasKey (consentPlayerPref))
+				if(PlayerPrefs.HasKey (gdprPlayerPref))
 				{
-					return PlayerPrefs.GetInt(consentPlayerPref) == 1;
+					return PlayerPrefs.GetInt(gdprPlayerPref) == 1;
 				}
                 return false;
             }
