@@ -62,8 +62,9 @@ public class AdMobIntegration : MonoBehaviour
     private void EmojiCompatability()
     {
         string fullOS = SystemInfo.operatingSystem;
-        string toRemove = "Android OS API-";
-        fullOS = fullOS.Remove(0, toRemove.Length);
+        string toRemove = "API-";
+        int apiStart = fullOS.IndexOf(toRemove);
+        fullOS = apiStart < 0 ? string.Empty : fullOS.Substring(apiStart + toRemove.Length).Split(' ')[0];
 
         int.TryParse(fullOS, out int apiNumber);
 
