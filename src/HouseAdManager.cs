@@ -68,7 +68,7 @@ public partial class PluginInterface
 
         public bool HasHouseAds
         {
-            get { return m_AdvertList != null; }
+            get { return m_AdvertList != null && m_AdvertList.Count > 0; }
         }
 
         protected virtual void AdvertDataUpdated()
