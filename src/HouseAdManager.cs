@@ -205,6 +205,7 @@ public partial class PluginInterface
             else
             {
                 m_AdSlots = new List<AVHouseAdSlot>();
+                return GetAdsWithSlotID(slot);
             }
 
             return newSlot;
