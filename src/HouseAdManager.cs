@@ -376,7 +376,8 @@ public partial class PluginInterface
                     path = Path.Combine(cachePath, name);
 
                     advert.image = GetLocalImage(path);
-                    AdvertImageDownloaded(advert.slotId);
+                    if (advert.image != null)
+                        AdvertImageDownloaded(advert.slotId);
                 }
             }
         }
@@ -548,7 +549,8 @@ public partial class PluginInterface
                     path = Path.Combine(cachePath, name);
 
                     advert.image = GetLocalImage(path);
-                    AdvertImageDownloaded(advert.slotId);
+                    if (advert.image != null)
+                        AdvertImageDownloaded(advert.slotId);
                 }
             }
         }
