@@ -677,7 +677,7 @@ public partial class PluginInterface
 
             // Which time this advert was last updated
             string val = reader.GetAttribute("updatetime");
-            if (val != string.Empty)
+            if (!string.IsNullOrEmpty(val))
             {
                 newAd.updateTime = Int32.Parse(val);
             }
@@ -692,12 +692,12 @@ public partial class PluginInterface
 
             // Static appear position
             val = reader.GetAttribute("x");
-            if (val != string.Empty)
+            if (!string.IsNullOrEmpty(val))
             {
                 newAd.x = float.Parse(val);
             }
             val = reader.GetAttribute("y");
-            if (val != string.Empty)
+            if (!string.IsNullOrEmpty(val))
             {
                 newAd.y = float.Parse(val);
             }
