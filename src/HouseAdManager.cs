@@ -68,7 +68,7 @@ public partial class PluginInterface
 
         public bool HasHouseAds
         {
-            get { return m_AdvertList != null; }
+            get { return m_AdvertList != null && m_AdvertList.Count > 0; }
         }
 
         protected virtual void AdvertDataUpdated()
@@ -205,6 +205,7 @@ public partial class PluginInterface
             else
             {
                 m_AdSlots = new List<AVHouseAdSlot>();
+                return GetAdsWithSlotID(slot);
             }
 
             return newSlot;
@@ -375,7 +376,8 @@ public partial class PluginInterface
                     path = Path.Combine(cachePath, name);
 
                     advert.image = GetLocalImage(path);
-                    AdvertImageDownloaded(advert.slotId);
+                    if (advert.image != null)
+                        AdvertImageDownloaded(advert.slotId);
                 }
             }
         }
@@ -547,7 +549,8 @@ public partial class PluginInterface
                     path = Path.Combine(cachePath, name);
 
                     advert.image = GetLocalImage(path);
-                    AdvertImageDownloaded(advert.slotId);
+                    if (advert.image != null)
+                        AdvertImageDownloaded(advert.slotId);
                 }
             }
         }
@@ -674,7 +677,7 @@ public partial class PluginInterface
 
             // Which time this advert was last updated
             string val = reader.GetAttribute("updatetime");
-            if (val != string.Empty)
+            if (!string.IsNullOrEmpty(val))
             {
                 newAd.updateTime = Int32.Parse(val);
             }
@@ -689,12 +692,12 @@ public partial class PluginInterface
 
             // Static appear position
             val = reader.GetAttribute("x");
-            if (val != string.Empty)
+            if (!string.IsNullOrEmpty(val))
             {
                 newAd.x = float.Parse(val);
             }
             val = reader.GetAttribute("y");
-            if (val != string.Empty)
+            if (!string.IsNullOrEmpty(val))
             {
                 newAd.y = float.Parse(val);
             }
