@@ -82,6 +82,19 @@ namespace EmpirePenguins.Tests
         }
 
         [Fact]
+        public void ADuplicateManagerDestroysItselfAndLeavesTheLiveOne()
+        {
+            StartGame();
+            var live = new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance };
+            new GameObject().AddComponent<MascotSprites>();
+            new GameObject().AddComponent<PopUpManager>();
+            new GameObject().AddComponent<TopBar>();
+            new GameObject().AddComponent<SoundController>();
+            Frames(2);
+            Assert.Equal(live, new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance });
+        }
+
+        [Fact]
         public void TheTabsSwitchPanelsAndThePopUpOpensOnItsFirstTabAgain()
         {
             StartGame();

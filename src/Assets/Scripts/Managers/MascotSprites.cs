@@ -121,7 +121,8 @@ public class MascotSprites : MonoBehaviour
 
     private void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
     #endregion
 

@@ -125,7 +125,8 @@ public class TopBar : MonoBehaviour {
 
     private void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
     #endregion
 }

@@ -87,7 +87,8 @@ namespace PopUps
 
         private void OnDestroy()
         {
-            instance = null;
+            if (instance == this)
+                instance = null;
         }
 
         private int popupCount = 0;
