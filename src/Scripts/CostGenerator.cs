@@ -869,6 +869,7 @@ public class CostGenerator : MonoBehaviour
 
     private void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 }

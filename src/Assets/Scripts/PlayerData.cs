@@ -750,7 +750,8 @@ public class PlayerData : MonoBehaviour
     void OnDestroy()
     {
         SavePlayerData();
-        instance = null;
+        if (instance == this)
+            instance = null;
         PluginInterface.AdmobInstance.HideBanner();
     }
 

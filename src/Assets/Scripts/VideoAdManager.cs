@@ -399,7 +399,8 @@ public class VideoAdManager : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 
 }

@@ -370,7 +370,8 @@ namespace RandomEvents
 
         private void OnDestroy()
         {
-            instance = null;
+            if (instance == this)
+                instance = null;
         }
     } 
 }
