@@ -170,5 +170,19 @@ namespace EmpirePenguins.Tests
             }
             Assert.Equal(new[] { "gems", "prestige" }, seen.OrderBy(k => k));
         }
+
+        [Fact]
+        public void AFreeUpgradeTakenWhenNoneAreLeftClosesTheNews()
+        {
+            StartPlaying();
+            do
+                Events.GenerateRandomEvent(RandomEventManager.RandomEventType.News);
+            while (Kind(NewsText("topText")) != "upgrade");
+            Player.Upgrades.Clear();
+            Tap(Field<Button>(News, "randomOptionButton"));
+            Frames(5);
+            Assert.False(Shown(News));
+            Assert.Empty(Host.Exceptions);
+        }
     }
 }

@@ -272,7 +272,7 @@ public class UpgradesPanel : MonoBehaviour {
         }
         else
         {
-            if (PlayerData.Instance.Upgrades[0] != null)
+            if (PlayerData.Instance.Upgrades.Count > 0)
             {
                 Room room = PlayerData.Instance.GameRooms[(int)PlayerData.Instance.Upgrades[0].room_type];
 
