@@ -103,6 +103,21 @@ namespace EmpirePenguins.Tests
         }
 
         [Fact]
+        public void AnotherSpeechBubbleWaitsThreeMinutesForEachOneShown()
+        {
+            StartPlaying();
+            foreach (var room in Player.GameRooms)
+                room.RoomSaveData.roomsOwned = 1;
+            Restart();
+            Frames(41, 1f);
+            Assert.Equal(1, Player.SpeechBubbles);
+            Frames(80, 1f);
+            Assert.Equal(1, Player.SpeechBubbles);
+            Frames(150, 1f);
+            Assert.Equal(2, Player.SpeechBubbles);
+        }
+
+        [Fact]
         public void EachKindOfNewsPaysItsOption()
         {
             StartPlaying();

@@ -119,7 +119,7 @@ namespace RandomEvents
                 PlayerData.Instance.SpawnSpeechBubble();
                 timeWaited = 0;
             }
-            else if (timeWaited < speechBubbleMultiWait * PlayerData.Instance.SpeechBubbles)
+            else if (timeWaited >= speechBubbleMultiWait * PlayerData.Instance.SpeechBubbles)
             {
                 PlayerData.Instance.SpawnSpeechBubble();
                 timeWaited = 0;
