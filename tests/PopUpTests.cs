@@ -95,6 +95,20 @@ namespace EmpirePenguins.Tests
         }
 
         [Fact]
+        public void APulseStartsAgainWhenItsObjectIsShownAgain()
+        {
+            StartGame();
+            var pulse = Object.FindObjectsOfType<PulseColour>().Single();
+            pulse.gameObject.SetActive(false);
+            Frames(1);
+            pulse.gameObject.SetActive(true);
+            Frames(2);
+            float alpha = Field<MaskableGraphic>(pulse, "graphic").color.a;
+            Frames(2);
+            Assert.NotEqual(alpha, Field<MaskableGraphic>(pulse, "graphic").color.a);
+        }
+
+        [Fact]
         public void TheTabsSwitchPanelsAndThePopUpOpensOnItsFirstTabAgain()
         {
             StartGame();

@@ -92,6 +92,7 @@ public class PulseColour : MonoBehaviour
 
     void OnDisable()
     {
+        Active = false;
         graphic.color = Color.white;
     }
 }
