@@ -107,5 +107,19 @@ namespace EmpirePenguins.Tests
             Frames(40);
             Assert.Equal(Cap("topSoftCap"), ViewTop, 1);
         }
+
+        [Fact]
+        public void AFastFlingStopsTheViewAtTheHardCaps()
+        {
+            StartGame();
+            FinishTutorial();
+            Frames(40);
+            float rest = CameraY;
+            Drag(4000, 1);
+            Assert.Equal(Cap("botSoftCap") - Cap("botHardCap"), rest - CameraY, 1);
+            Frames(40);
+            Drag(-8000, 1);
+            Assert.Equal(Cap("topHardCap"), ViewTop, 1);
+        }
     }
 }

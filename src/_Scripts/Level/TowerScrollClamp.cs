@@ -267,12 +267,12 @@ public class TowerScrollClamp : MonoBehaviour
 
         if (cameraBottom < botHard)
         {
-            pos.y = botHard + (Camera.main.scaledPixelHeight * 0.5f);
+            pos.y += botHard - cameraBottom;
             Camera.main.transform.position = pos;
         }
         else if (cameraTop > topHard)
         {
-            pos.y = topHard - (Camera.main.scaledPixelHeight * 0.5f);
+            pos.y -= cameraTop - topHard;
             Camera.main.transform.position = pos;
         }
 
