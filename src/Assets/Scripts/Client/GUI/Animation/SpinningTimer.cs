@@ -27,14 +27,14 @@ public class SpinningTimer : MonoBehaviour
     {
         float t = 0;
         Vector3 startEuler = startRotation;
-        Vector3 endEuler = startRotation + new Vector3(0, 0, 360 * rotations);
+        Vector3 endEuler = startRotation + new Vector3(0, 0, direction * 360 * rotations);
 
         while(t < rotationTime)
         {
             t += Time.deltaTime;
             float scaledT = Utilities.SmootherStep(t / rotationTime);
 
-            Quaternion rotation = Quaternion.Euler(Vector3.Lerp(startEuler, direction * endEuler, scaledT));
+            Quaternion rotation = Quaternion.Euler(Vector3.Lerp(startEuler, endEuler, scaledT));
             rectTransform.rotation = rotation;
             yield return null;
         }
