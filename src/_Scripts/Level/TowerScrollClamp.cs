@@ -99,7 +99,7 @@ public class TowerScrollClamp : MonoBehaviour
                 float posChange = Utilities.SmootherStep(0, maxDif, t, 2);
                 Camera.main.transform.position = pos + new Vector3(0, posChange, 0);
                 t += Time.deltaTime;
-                t = Mathf.Clamp01(t);
+                t = Mathf.Clamp(t, 0, bounceBackTime);
                 yield return null;
             }
         }
@@ -111,7 +111,7 @@ public class TowerScrollClamp : MonoBehaviour
                 float posChange = Utilities.SmootherStep(0, maxDif, t, 2);
                 Camera.main.transform.position = pos - new Vector3(0, posChange, 0);
                 t += Time.deltaTime;
-                t = Mathf.Clamp01(t);
+                t = Mathf.Clamp(t, 0, bounceBackTime);
                 yield return null;
             }
         }
