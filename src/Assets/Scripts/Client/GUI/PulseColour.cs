@@ -61,7 +61,7 @@ public class PulseColour : MonoBehaviour
         Active = button.interactable;
 
         float clampedT = Utilities.PowerClamp(t, 0.5f);
-        graphic.color = Color.Lerp(disabledColor, originalColor, t);
+        graphic.color = Color.Lerp(disabledColor, originalColor, clampedT);
     }
 
     void UpdatePulse()
