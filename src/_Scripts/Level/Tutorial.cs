@@ -18,6 +18,7 @@ public class Tutorial : MonoBehaviour
 
     protected void OnEnable()
     {
+        t = 0;
         if (OnClickButton != null)
         {
             OnClickButton.enabled = false;
