@@ -74,6 +74,7 @@ public class ExclamationShaker : MonoBehaviour
     {
         if (enabled) return;
         enabled = true;
+        StopAllCoroutines();
         StartCoroutine(Shake());
     }
 }
