@@ -195,7 +195,7 @@ public class UpgradesPanel : MonoBehaviour {
     {
         foreach (var upgrade in PlayerData.Instance.Upgrades)
         {
-            if (upgradeButtons.Count < 20 && PlayerData.Instance.Upgrades.Count >= 1)
+            if (upgradeButtons.Count < maxButtons && PlayerData.Instance.Upgrades.Count >= 1)
             {
                 if (upgradeButtons.Select(x => x.GetComponent<UpgradesPanelButton>().upgrade).Contains(upgrade))
                 {
