@@ -82,6 +82,33 @@ namespace EmpirePenguins.Tests
         }
 
         [Fact]
+        public void ADuplicateManagerDestroysItselfAndLeavesTheLiveOne()
+        {
+            StartGame();
+            var live = new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance };
+            new GameObject().AddComponent<MascotSprites>();
+            new GameObject().AddComponent<PopUpManager>();
+            new GameObject().AddComponent<TopBar>();
+            new GameObject().AddComponent<SoundController>();
+            Frames(2);
+            Assert.Equal(live, new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance });
+        }
+
+        [Fact]
+        public void APulseStartsAgainWhenItsObjectIsShownAgain()
+        {
+            StartGame();
+            var pulse = Object.FindObjectsOfType<PulseColour>().Single();
+            pulse.gameObject.SetActive(false);
+            Frames(1);
+            pulse.gameObject.SetActive(true);
+            Frames(2);
+            float alpha = Field<MaskableGraphic>(pulse, "graphic").color.a;
+            Frames(2);
+            Assert.NotEqual(alpha, Field<MaskableGraphic>(pulse, "graphic").color.a);
+        }
+
+        [Fact]
         public void TheTabsSwitchPanelsAndThePopUpOpensOnItsFirstTabAgain()
         {
             StartGame();

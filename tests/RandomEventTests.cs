@@ -103,6 +103,21 @@ namespace EmpirePenguins.Tests
         }
 
         [Fact]
+        public void AnotherSpeechBubbleWaitsThreeMinutesForEachOneShown()
+        {
+            StartPlaying();
+            foreach (var room in Player.GameRooms)
+                room.RoomSaveData.roomsOwned = 1;
+            Restart();
+            Frames(41, 1f);
+            Assert.Equal(1, Player.SpeechBubbles);
+            Frames(80, 1f);
+            Assert.Equal(1, Player.SpeechBubbles);
+            Frames(150, 1f);
+            Assert.Equal(2, Player.SpeechBubbles);
+        }
+
+        [Fact]
         public void EachKindOfNewsPaysItsOption()
         {
             StartPlaying();
@@ -169,6 +184,20 @@ namespace EmpirePenguins.Tests
                 seen.Add(Kind(NewsText("topText")));
             }
             Assert.Equal(new[] { "gems", "prestige" }, seen.OrderBy(k => k));
+        }
+
+        [Fact]
+        public void AFreeUpgradeTakenWhenNoneAreLeftClosesTheNews()
+        {
+            StartPlaying();
+            do
+                Events.GenerateRandomEvent(RandomEventManager.RandomEventType.News);
+            while (Kind(NewsText("topText")) != "upgrade");
+            Player.Upgrades.Clear();
+            Tap(Field<Button>(News, "randomOptionButton"));
+            Frames(5);
+            Assert.False(Shown(News));
+            Assert.Empty(Host.Exceptions);
         }
     }
 }

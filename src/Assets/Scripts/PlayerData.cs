@@ -756,7 +756,8 @@ public class PlayerData : MonoBehaviour
         if (instance != this)
             return;
         SavePlayerData();
-        instance = null;
+        if (instance == this)
+            instance = null;
         PluginInterface.AdmobInstance.HideBanner();
     }
 

@@ -99,7 +99,7 @@ public class TowerScrollClamp : MonoBehaviour
                 float posChange = Utilities.SmootherStep(0, maxDif, t, 2);
                 Camera.main.transform.position = pos + new Vector3(0, posChange, 0);
                 t += Time.deltaTime;
-                t = Mathf.Clamp01(t);
+                t = Mathf.Clamp(t, 0, bounceBackTime);
                 yield return null;
             }
         }
@@ -111,7 +111,7 @@ public class TowerScrollClamp : MonoBehaviour
                 float posChange = Utilities.SmootherStep(0, maxDif, t, 2);
                 Camera.main.transform.position = pos - new Vector3(0, posChange, 0);
                 t += Time.deltaTime;
-                t = Mathf.Clamp01(t);
+                t = Mathf.Clamp(t, 0, bounceBackTime);
                 yield return null;
             }
         }
@@ -267,12 +267,12 @@ public class TowerScrollClamp : MonoBehaviour
 
         if (cameraBottom < botHard)
         {
-            pos.y = botHard + (Camera.main.scaledPixelHeight * 0.5f);
+            pos.y += botHard - cameraBottom;
             Camera.main.transform.position = pos;
         }
         else if (cameraTop > topHard)
         {
-            pos.y = topHard - (Camera.main.scaledPixelHeight * 0.5f);
+            pos.y -= cameraTop - topHard;
             Camera.main.transform.position = pos;
         }
 

@@ -195,7 +195,7 @@ public class UpgradesPanel : MonoBehaviour {
     {
         foreach (var upgrade in PlayerData.Instance.Upgrades)
         {
-            if (upgradeButtons.Count < 20 && PlayerData.Instance.Upgrades.Count >= 1)
+            if (upgradeButtons.Count < maxButtons && PlayerData.Instance.Upgrades.Count >= 1)
             {
                 if (upgradeButtons.Select(x => x.GetComponent<UpgradesPanelButton>().upgrade).Contains(upgrade))
                 {
@@ -272,7 +272,7 @@ public class UpgradesPanel : MonoBehaviour {
         }
         else
         {
-            if (PlayerData.Instance.Upgrades[0] != null)
+            if (PlayerData.Instance.Upgrades.Count > 0)
             {
                 Room room = PlayerData.Instance.GameRooms[(int)PlayerData.Instance.Upgrades[0].room_type];
 
