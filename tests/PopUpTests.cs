@@ -85,13 +85,17 @@ namespace EmpirePenguins.Tests
         public void ADuplicateManagerDestroysItselfAndLeavesTheLiveOne()
         {
             StartGame();
-            var live = new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance };
+            var live = new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance, PlayerData.Instance, CostGenerator.Instance, RandomEvents.RandomEventManager.Instance, VideoAdManager.Instance };
             new GameObject().AddComponent<MascotSprites>();
             new GameObject().AddComponent<PopUpManager>();
             new GameObject().AddComponent<TopBar>();
             new GameObject().AddComponent<SoundController>();
+            new GameObject().AddComponent<PlayerData>();
+            new GameObject().AddComponent<CostGenerator>();
+            new GameObject().AddComponent<RandomEvents.RandomEventManager>();
+            new GameObject().AddComponent<VideoAdManager>();
             Frames(2);
-            Assert.Equal(live, new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance });
+            Assert.Equal(live, new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance, PlayerData.Instance, CostGenerator.Instance, RandomEvents.RandomEventManager.Instance, VideoAdManager.Instance });
         }
 
         [Fact]

@@ -73,19 +73,6 @@ namespace EmpirePenguins.Tests
         }
 
         [Fact]
-        public void ASecondCopyOfAManagerDestroysOnlyItself()
-        {
-            StartGame();
-            var player = Player;
-            var costs = CostGenerator.Instance;
-            new GameObject("PlayerData").AddComponent<PlayerData>();
-            new GameObject("CostGenerator").AddComponent<CostGenerator>();
-            Frames(2);
-            Assert.Same(player, PlayerData.Instance);
-            Assert.Same(costs, CostGenerator.Instance);
-        }
-
-        [Fact]
         public void TheProgramStartsPrintsTheScreenAndItsNextRunLoadsTheSave()
         {
             string first = RunProgram();

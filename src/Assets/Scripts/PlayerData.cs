@@ -756,8 +756,7 @@ public class PlayerData : MonoBehaviour
         if (instance != this)
             return;
         SavePlayerData();
-        if (instance == this)
-            instance = null;
+        instance = null;
         PluginInterface.AdmobInstance.HideBanner();
     }
 
