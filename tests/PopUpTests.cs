@@ -85,7 +85,8 @@ namespace EmpirePenguins.Tests
         public void ADuplicateManagerDestroysItselfAndLeavesTheLiveOne()
         {
             StartGame();
-            var live = new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance, PlayerData.Instance, CostGenerator.Instance, RandomEvents.RandomEventManager.Instance, VideoAdManager.Instance };
+            System.Func<Object[]> instances = () => new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance, PlayerData.Instance, CostGenerator.Instance, RandomEvents.RandomEventManager.Instance, VideoAdManager.Instance };
+            var live = instances();
             new GameObject().AddComponent<MascotSprites>();
             new GameObject().AddComponent<PopUpManager>();
             new GameObject().AddComponent<TopBar>();
@@ -95,7 +96,7 @@ namespace EmpirePenguins.Tests
             new GameObject().AddComponent<RandomEvents.RandomEventManager>();
             new GameObject().AddComponent<VideoAdManager>();
             Frames(2);
-            Assert.Equal(live, new Object[] { PopUpManager.Instance, TopBar.Instance, SoundController.Instance, MascotSprites.Instance, PlayerData.Instance, CostGenerator.Instance, RandomEvents.RandomEventManager.Instance, VideoAdManager.Instance });
+            Assert.Equal(live, instances());
         }
 
         [Fact]
