@@ -12,9 +12,9 @@ public partial class PluginInterface
 			{
 				if(consentManager == null)
 				{
-					AndroidJavaClass editorPlayer =
+					AndroidJavaClass unityPlayer =
 							new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-					AndroidJavaObject currentActivity = editorPlayer.GetStatic <AndroidJavaObject> ("currentActivity");
+					AndroidJavaObject currentActivity = unityPlayer.GetStatic <AndroidJavaObject> ("currentActivity");
 					AndroidJavaClass cm =
 							new AndroidJavaClass ("com.torriro.unityplugins.consent.ConsentManager");
 					consentManager = cm.CallStatic<AndroidJavaObject>("getInstance", currentActivity, PublisherID);

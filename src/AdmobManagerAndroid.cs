@@ -9,13 +9,13 @@ public partial class PluginInterface
 		void  Awake()
 		{
 			Debug.Log("AV admob awake");
-			AndroidJavaClass editorPlayer =
+			AndroidJavaClass unityPlayer =
 					new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject currentActivity = editorPlayer.GetStatic <AndroidJavaObject> ("currentActivity");
+			AndroidJavaObject currentActivity = unityPlayer.GetStatic <AndroidJavaObject> ("currentActivity");
 
-			AndroidJavaClass alarm =
+			AndroidJavaClass adMobManagerClass =
 					new AndroidJavaClass ("com.torriro.unityplugins.admob.AdMobManager");
-			adMobJava = alarm.CallStatic<AndroidJavaObject>("getInstance", currentActivity);
+			adMobJava = adMobManagerClass.CallStatic<AndroidJavaObject>("getInstance", currentActivity);
 		}
 	
 		public override void SetConsent ()

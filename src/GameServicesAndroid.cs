@@ -9,13 +9,13 @@ public partial class PluginInterface
         void  Awake()
         {
 			Debug.Log("AV game services awake");
-			AndroidJavaClass editorPlayer =
+			AndroidJavaClass unityPlayer =
 					new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject currentActivity = editorPlayer.GetStatic <AndroidJavaObject> ("currentActivity");
+			AndroidJavaObject currentActivity = unityPlayer.GetStatic <AndroidJavaObject> ("currentActivity");
 			
-			AndroidJavaClass alarm =
+			AndroidJavaClass gameServiceClass =
 					new AndroidJavaClass ("com.torriro.unityplugins.googlegameservices.AVGoogleGameService");
-			gameServicesJava = alarm.CallStatic<AndroidJavaObject>("getInstance", currentActivity);
+			gameServicesJava = gameServiceClass.CallStatic<AndroidJavaObject>("getInstance", currentActivity);
            
         }
 

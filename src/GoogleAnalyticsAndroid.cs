@@ -10,13 +10,13 @@ public partial class PluginInterface
 		void  Awake()
 		{
 			Debug.Log("AV google analytics awake");
-			AndroidJavaClass editorPlayer =
+			AndroidJavaClass unityPlayer =
 					new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject currentActivity = editorPlayer.GetStatic <AndroidJavaObject> ("currentActivity");
+			AndroidJavaObject currentActivity = unityPlayer.GetStatic <AndroidJavaObject> ("currentActivity");
 			
-			AndroidJavaClass alarm =
+			AndroidJavaClass analyticsManagerClass =
 					new AndroidJavaClass ("com.torriro.unityplugins.googleanalytics.GoogleAnalyticsManager");
-			googleAnalyticsJava = alarm.CallStatic<AndroidJavaObject>("getInstance", currentActivity, PluginInterface.GetKey("GoogleAnalytics/AndroidAnalyticsKey"));
+			googleAnalyticsJava = analyticsManagerClass.CallStatic<AndroidJavaObject>("getInstance", currentActivity, PluginInterface.GetKey("GoogleAnalytics/AndroidAnalyticsKey"));
 		}
 
 		public override void LogEvent(string category, string action, string opt_label, long opt_value)

@@ -12,13 +12,13 @@ public partial class PluginInterface
 		void Awake()
 		{
 			Debug.Log("AV game services awake");
-			AndroidJavaClass editorPlayer =
+			AndroidJavaClass unityPlayer =
 					new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject currentActivity = editorPlayer.GetStatic <AndroidJavaObject> ("currentActivity");
+			AndroidJavaObject currentActivity = unityPlayer.GetStatic <AndroidJavaObject> ("currentActivity");
 			
-			AndroidJavaClass alarm =
+			AndroidJavaClass notificationManagerClass =
 					new AndroidJavaClass ("com.torriro.unityplugins.notifications.NotificationManager");
-			nativeManager = alarm.CallStatic<AndroidJavaObject>("getInstance", currentActivity);
+			nativeManager = notificationManagerClass.CallStatic<AndroidJavaObject>("getInstance", currentActivity);
 		}
 		
 		public override void CancelNotifications()
