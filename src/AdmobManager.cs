@@ -97,7 +97,7 @@ public partial class PluginInterface
 
         public virtual void CreateInterstitial(string key) { }
         public virtual bool IsInterstitialReady() { return false; }
-        public virtual void ShowIntersitial()
+        public virtual void ShowInterstitial()
         {
             PopUps.PopUpManager.Instance.DisplayHouseAd();
         }

@@ -43,7 +43,7 @@ public partial class PluginInterface
 			adMobJava.Call("setInterstitialKeyAndInitialize", key);
 		}
 
-        public override void ShowIntersitial()
+        public override void ShowInterstitial()
         {
             if(Application.internetReachability != NetworkReachability.NotReachable)
             {

@@ -34,7 +34,7 @@ public class AdMobIntegration : MonoBehaviour
         PluginInterface.AdmobInstance.Create();
         PluginInterface.NativeInstance.CancelNotifications();
 
-        EmojiCompatability();
+        EmojiCompatibility();
     }
 
     private void SendFromNotification(int val)
@@ -59,7 +59,7 @@ public class AdMobIntegration : MonoBehaviour
         action();
     }
 
-    private void EmojiCompatability()
+    private void EmojiCompatibility()
     {
         string fullOS = SystemInfo.operatingSystem;
         string toRemove = "API-";

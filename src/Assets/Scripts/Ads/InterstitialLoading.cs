@@ -44,7 +44,7 @@ public class InterstitialLoading : MonoBehaviour
         }
         else if (PluginInterface.AdmobInstance.IsInterstitialReady())
         {
-            PluginInterface.AdmobInstance.ShowIntersitial();
+            PluginInterface.AdmobInstance.ShowInterstitial();
         }
         else
         {

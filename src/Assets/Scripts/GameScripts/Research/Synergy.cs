@@ -5,14 +5,14 @@ public class Synergy : Research {
     public Synergy (long index) : base (index) {}
     public const int percent = 7;
     public RoomType buildingAmount;
-    public RoomType buildingEffected;
+    public RoomType buildingAffected;
 
     public static int RoomCount { get { return System.Enum.GetValues(typeof(RoomType)).Length; } }
 
     public override void RefreshData(long index) {
         if (index < 0) index = 0;
         buildingAmount = (RoomType)Mathf.FloorToInt((index % Mathf.Pow(RoomCount, 2)) / RoomCount);
-        buildingEffected = (RoomType)(index % RoomCount);
+        buildingAffected = (RoomType)(index % RoomCount);
         cost = GenerateCost(index);
 
         duration = (15 * index) + 60;
@@ -20,7 +20,7 @@ public class Synergy : Research {
 
     public override string ResearchDescription {
         get {
-            return "Every " + Room.RoomTypeToString(buildingAmount) + " increases all " + Room.RoomTypeToString(buildingEffected) + " profits by " + percent + "%";
+            return "Every " + Room.RoomTypeToString(buildingAmount) + " increases all " + Room.RoomTypeToString(buildingAffected) + " profits by " + percent + "%";
         }
     }
 
