@@ -27,10 +27,10 @@ public class Outsourcing : Research
         double multi = 1;
         // hopfully this loop isnt too heavy
         for (long i = 0; i <= index; i++) {
-            double percent = 1 - IcyUtils.Utilities.Clamp((50d + 5d * Mathf.Min(Mathf.FloorToInt(i / 30), 9)) * 0.01f, 0, 1);
-            double o = multi * percent;
-            double n = multi / o;
-            multi *= n;
+            double percent = 1 - IcyUtils.Utilities.Clamp((basePercent + 5d * Mathf.Min(Mathf.FloorToInt(i / 30), 9)) * 0.01f, 0, 1);
+            double reducedMulti = multi * percent;
+            double stepMulti = multi / reducedMulti;
+            multi *= stepMulti;
             if (double.IsInfinity(multi) || double.IsNaN(multi) || multi >= double.MaxValue) {
                 return double.MaxValue;
             }

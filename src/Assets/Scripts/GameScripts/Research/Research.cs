@@ -19,8 +19,7 @@ public class Research {
 
     public static double HurryUpCost(double percent, double _cost) {
         try {
-            double r = 1 + 10 * _cost * Math.Pow(1 - percent, 6);
-            return r;
+            return 1 + 10 * _cost * Math.Pow(1 - percent, 6);
         } catch (Exception) {
             return double.MaxValue;
         }

@@ -39,10 +39,10 @@ public class Synergy : Research {
         for (; synergyLevel >= (int)roomData.roomType; synergyLevel -= RoomCount) {
             // for the very first 
             if (synergyLevel == 0) {
-                synergyMulti *= 1 + (PlayerData.Instance.GetRoomPlayerData((RoomType)((int)synergyLevel)).roomsOwned * synergyPercentage);
+                synergyMulti *= 1 + (PlayerData.Instance.GetRoomPlayerData((RoomType)synergyLevel).roomsOwned * synergyPercentage);
             } else {
                 RoomType roomThisRoomsAffecting = (RoomType)Mathf.FloorToInt((synergyLevel % Mathf.Pow(RoomCount, 2)) / RoomCount);
-                synergyMulti *= 1 + (PlayerData.Instance.GetRoomPlayerData((RoomType)((int)roomThisRoomsAffecting)).roomsOwned * synergyPercentage);
+                synergyMulti *= 1 + (PlayerData.Instance.GetRoomPlayerData(roomThisRoomsAffecting).roomsOwned * synergyPercentage);
             }
         }
 

@@ -30,8 +30,8 @@ public class Utility : Research {
         for (int i = 0; i <= index; i++) {
             // Every 500 levels it should also be increased
             double percent = (basePercent + 5 * Mathf.Floor(i / 500f)) * 0.01f;
-            double valueThatICantUnderstand = 1 - percent;
-            double profitMulti = 1 / valueThatICantUnderstand;
+            double remainingFraction = 1 - percent;
+            double profitMulti = 1 / remainingFraction;
             if (roomData.baseTimeTaken / speed <= 1f) {
                 // increase profit
                 profit *= IcyUtils.Utilities.FixMassiveDouble(profitMulti);
