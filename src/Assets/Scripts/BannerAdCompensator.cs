@@ -11,7 +11,7 @@ public class BannerAdCompensator : MonoBehaviour
     private bool squash;
     [SerializeField]
     private bool bannerBottom;
-    float showingBanner;
+    float bannerHeight;
 
     private Vector2 startPos;
 
@@ -20,13 +20,13 @@ public class BannerAdCompensator : MonoBehaviour
 
     private float extensionHeight
     {
-        get { return testAdHeight <= 0 ? 0 : testAdHeight * 1.25f; }
+        get { return canvasBannerHeight <= 0 ? 0 : canvasBannerHeight * 1.25f; }
     }
 
 
-    private float testAdHeight
+    private float canvasBannerHeight
     {
-        get { return showingBanner / Screen.height * canvasScaler.referenceResolution.y; }
+        get { return bannerHeight / Screen.height * canvasScaler.referenceResolution.y; }
     }
 
 
@@ -37,7 +37,7 @@ public class BannerAdCompensator : MonoBehaviour
         offsetMin = rectTransform.offsetMin;
         offsetMax = rectTransform.offsetMax;
 
-        showingBanner = PluginInterface.AdmobInstance.BannerHeight;
+        bannerHeight = PluginInterface.AdmobInstance.BannerHeight;
 
 
         RefreshBannerAdCompensation();
@@ -47,16 +47,16 @@ public class BannerAdCompensator : MonoBehaviour
     {
         float height = PluginInterface.AdmobInstance.BannerHeight;
 
-        if(IAPContainer.Instance.IsPurchased(IAPKey.RemoveAds) && showingBanner != 0)
+        if(IAPContainer.Instance.IsPurchased(IAPKey.RemoveAds) && bannerHeight != 0)
         {
-            showingBanner = 0;
+            bannerHeight = 0;
             RefreshBannerAdCompensation();
             Destroy(this);
         }
 
-        else if(height > 1 && height != showingBanner)
+        else if(height > 1 && height != bannerHeight)
         {
-            showingBanner = height;
+            bannerHeight = height;
             RefreshBannerAdCompensation();
         }
 		

@@ -18,14 +18,14 @@ public class ExclamationShaker : MonoBehaviour
 
     private RectTransform rectTransform;
 
-    private bool enabled = true;
+    private bool shakeEnabled = true;
     private Vector3 originalRotation = Vector3.zero;
 
     private IEnumerator Shake()
     {
         transform.rotation = Quaternion.identity;
         yield return new WaitForSecondsRealtime(waitTime);
-        if (!enabled) yield break;
+        if (!shakeEnabled) yield break;
 
         float t = 0;
         bool accomplished = false;
@@ -67,13 +67,13 @@ public class ExclamationShaker : MonoBehaviour
 
     public void Disable()
     {
-        if (!enabled) return;
-        enabled = false;
+        if (!shakeEnabled) return;
+        shakeEnabled = false;
     }
     public void Enable()
     {
-        if (enabled) return;
-        enabled = true;
+        if (shakeEnabled) return;
+        shakeEnabled = true;
         StopAllCoroutines();
         StartCoroutine(Shake());
     }

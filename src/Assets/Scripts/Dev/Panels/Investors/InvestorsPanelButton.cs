@@ -75,11 +75,11 @@ public class InvestorsPanelButton : MonoBehaviour
 
         button.interactable = PlayerData.Instance.GetInvestor(type).CostForNextLevel <= PlayerData.Instance.Prestige;
 
-        string tempname, tempdesc;
-        Investor.TextInfo(out tempname, out tempdesc, type);
-        investorName.text = tempname.ToUpper();
+        string displayName, description;
+        Investor.TextInfo(out displayName, out description, type);
+        investorName.text = displayName.ToUpper();
         investorLevel.text = "LVL " + (PlayerData.Instance.GetInvestor(type).count + 1).ToString();
-        investorDescription.text = tempdesc.ToUpper();
+        investorDescription.text = description.ToUpper();
         investorCost.UpdateValue(PlayerData.Instance.GetInvestor(type).CostForNextLevel);
 
         if (button.Pressed)
