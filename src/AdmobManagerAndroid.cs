@@ -106,7 +106,7 @@ public partial class PluginInterface
 	        {
 	            int height = adMobJava.Call<int>("getBannerHeight");
 	            Debug.Log("height of ad is: " + (float)height);
-	            return (float)height;
+	            return height;
 	        }
 	        catch(System.Exception)
 	        {

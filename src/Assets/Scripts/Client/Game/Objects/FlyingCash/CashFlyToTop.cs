@@ -176,13 +176,13 @@ public class CashFlyToTop : MonoBehaviour
 	private void SpawnCashObject()
 	{
 		int spriteID = Random.Range(0, flyingCashSprites.Count);
-		GameObject flyingCashObject = Instantiate(FlyingCashPrefab, transform, false) as GameObject;
+		GameObject flyingCashObject = Instantiate(FlyingCashPrefab, transform, false);
 		flyingCashObject.GetComponent<CashFlyObject>().SetSprite(flyingCashSprites[spriteID], IsCash);
 	}
 
     private void SpawnGemObject()
     {
-        GameObject flyingCashObject = Instantiate(FlyingCashPrefab, transform, false) as GameObject;
+        GameObject flyingCashObject = Instantiate(FlyingCashPrefab, transform, false);
         flyingCashObject.GetComponent<CashFlyObject>().SetSprite(flyingCashSprites[0], IsCash);
     }
 

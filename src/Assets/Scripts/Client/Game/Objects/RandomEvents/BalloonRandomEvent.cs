@@ -65,7 +65,7 @@ public class BalloonRandomEvent : PressedDownButton
 
     private void Awake()
     {
-        timeTaken = Random.Range(7f, timeTakenMax);
+        timeTaken = Random.Range(timeTakenMin, timeTakenMax);
         BalloonSetUp();
     }
 
