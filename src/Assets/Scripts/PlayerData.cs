@@ -52,11 +52,11 @@ public class PlayerData : MonoBehaviour
 
     public void SpawnSpeechBubble()
     {
-        var finalRooms = GameRooms.Where(room => room.CanSpawnSpeechBubble);
-        Room finalRoom = finalRooms.ToArray().RandomArrayElement();
-        if (finalRoom == null)
+        var eligibleRooms = GameRooms.Where(room => room.CanSpawnSpeechBubble);
+        Room eligibleRoom = eligibleRooms.ToArray().RandomArrayElement();
+        if (eligibleRoom == null)
             return;
-        finalRoom.SpawnSpeechBubble();
+        eligibleRoom.SpawnSpeechBubble();
     }
 
     #endregion
@@ -152,19 +152,19 @@ public class PlayerData : MonoBehaviour
     {
         get
         {
-            var seven = 1 + (Instance.OwnsShopUpgrade(ShopUpgrade.Prestigious) && Instance.Prestige > 1f ? .25 * Instance.Prestige : 0);
+            var prestigiousMulti = 1 + (Instance.OwnsShopUpgrade(ShopUpgrade.Prestigious) && Instance.Prestige > 1f ? .25 * Instance.Prestige : 0);
 
             if (Prestige == 0)
             {
-                var thirteen = 1 + Investor.InvestorMulti(InvestorType.Marc_Iceberg, GetInvestor(InvestorType.Marc_Iceberg).count) * .01f;
-                var eight = PrestigeNextRound * seven * thirteen;
-                return 1f + (eight * .01);
+                var icebergBonus = 1 + Investor.InvestorMulti(InvestorType.Marc_Iceberg, GetInvestor(InvestorType.Marc_Iceberg).count) * .01f;
+                var prestigeGain = PrestigeNextRound * prestigiousMulti * icebergBonus;
+                return 1f + (prestigeGain * .01);
             }
 
-            var a = 1 + Investor.InvestorMulti(InvestorType.Marc_Iceberg, GetInvestor(InvestorType.Marc_Iceberg).count) * .01f;
-            var b = Utilities.FixMassiveDouble(Prestige) * a * seven;
-            var c = Utilities.FixMassiveDouble(PrestigeNextRound) * a * seven;
-            return c / b;
+            var icebergMulti = 1 + Investor.InvestorMulti(InvestorType.Marc_Iceberg, GetInvestor(InvestorType.Marc_Iceberg).count) * .01f;
+            var currentPrestige = Utilities.FixMassiveDouble(Prestige) * icebergMulti * prestigiousMulti;
+            var nextRoundPrestige = Utilities.FixMassiveDouble(PrestigeNextRound) * icebergMulti * prestigiousMulti;
+            return nextRoundPrestige / currentPrestige;
         }
     }
     public double PrestigeNextRound { get { return Math.Floor(Utilities.FixMassiveDouble(saveData.CashToPrestige(Utilities.FixMassiveDouble(saveData.moneyThisRound + saveData.AllTimeMoney)))); } }
@@ -311,21 +311,21 @@ public class PlayerData : MonoBehaviour
         return totalCost;
     }
 
-    public int OwnedUpgrades { get { return saveData.rooms.Select(o => o.Value.ownedUpgrades.Count).Cast<int>().Sum(); } }
+    public int OwnedUpgrades { get { return saveData.rooms.Select(o => o.Value.ownedUpgrades.Count).Sum(); } }
 
     // Research Levels
-    public int ExtraUtilityLevels { get { return extraUtilityLevelsOld = (int)Investor.InvestorMulti(InvestorType.Quack_Sparrow, GetInvestor(InvestorType.Quack_Sparrow).count); } }
-    private int extraUtilityLevelsOld;
-    public int SynergyLevelBonus { get { return saveData.synergy + ExtraUtilityLevels; } }
+    public int ExtraResearchLevels { get { return extraResearchLevelsOld = (int)Investor.InvestorMulti(InvestorType.Quack_Sparrow, GetInvestor(InvestorType.Quack_Sparrow).count); } }
+    private int extraResearchLevelsOld;
+    public int SynergyLevelBonus { get { return saveData.synergy + ExtraResearchLevels; } }
     public int SynergyLevel { get { return saveData.synergy; } }
     private int oldSynergy;
-    public int UtilityLevelBonus { get { return saveData.utility + ExtraUtilityLevels; } }
+    public int UtilityLevelBonus { get { return saveData.utility + ExtraResearchLevels; } }
     public int UtilityLevel { get { return saveData.utility; } }
     private int oldUtility;
-    public int OutsourcingLevelBonus { get { return saveData.outsourcing + ExtraUtilityLevels; } }
+    public int OutsourcingLevelBonus { get { return saveData.outsourcing + ExtraResearchLevels; } }
     public int OutsourcingLevel { get { return saveData.outsourcing; } }
     private int oldOutsourcing;
-    public int MarketingLevelBonus { get { return saveData.marketing + ExtraUtilityLevels; } }
+    public int MarketingLevelBonus { get { return saveData.marketing + ExtraResearchLevels; } }
     public int MarketingLevel { get { return saveData.marketing; } }
     private int oldMarketing;
     public int ResearchLevel(ResearchType type)
@@ -405,7 +405,7 @@ public class PlayerData : MonoBehaviour
     {
         var money = saveData.money;
         var highestMoney = saveData.highestMoney;
-        var ATM = saveData.AllTimeMoney;
+        var allTimeMoney = saveData.AllTimeMoney;
         var tutorial = saveData.tutorialPhase;
         var gems = Gems;
         ResetPlayerData();
@@ -415,7 +415,7 @@ public class PlayerData : MonoBehaviour
         saveData.money = money;
         saveData.highestMoney = highestMoney;
         saveData.tutorialPhase = tutorial;
-        saveData.AllTimeMoney = ATM;
+        saveData.AllTimeMoney = allTimeMoney;
     }
 
     private void RefreshMarketing()
@@ -465,7 +465,7 @@ public class PlayerData : MonoBehaviour
     [SerializeField]
     private NotEnoughGemsPopUp notEnoughGemsPopUp;
 
-    private void GetProfitSinceAway(double cash, double seconds)
+    private void GetTimeWarpProfit(double cash, double seconds)
     {
         if (cash > 0 && WelcomeBackPopUp != null)
         {
@@ -552,7 +552,7 @@ public class PlayerData : MonoBehaviour
                     break;
                 }
         }
-        if ((int)saveData.research == 0)
+        if (saveData.research == ResearchType.None)
             return;
         GameNotificationManager.Instance.AddNotification(MascotSprites.Instance.GetMascot(saveData.research), saveData.research.ToString().ToUpper(), str, saveData.research);
 
@@ -603,7 +603,7 @@ public class PlayerData : MonoBehaviour
         if (profit > 0)
         {
             var seconds = minutes * 60;
-            GetProfitSinceAway(profit, seconds);
+            GetTimeWarpProfit(profit, seconds);
             return true;
         }
         return false;
@@ -833,7 +833,7 @@ public class PlayerData : MonoBehaviour
         string filePath = Path.Combine(Application.persistentDataPath, saveDataFileName);
         saveData = BinarySerializeSave.Load<SaveData>(filePath);
 
-        if (saveData is SaveData == false)
+        if (saveData == null)
         {
             ResetPlayerData();
         }
