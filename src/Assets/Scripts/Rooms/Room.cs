@@ -135,11 +135,11 @@ public class Room : MonoBehaviour
 
         if (speechBubbleCount >= npcs.Count) return;
 
-        NPC[] allNPCS = npcs.Values.Where(npc => !npc.SpeechBubbleActive).ToArray();
+        NPC[] idleNPCs = npcs.Values.Where(npc => !npc.SpeechBubbleActive).ToArray();
 
-        if (allNPCS.Length < 1) return;
+        if (idleNPCs.Length < 1) return;
 
-        NPC npcToActivate = allNPCS.RandomArrayElement();
+        NPC npcToActivate = idleNPCs.RandomArrayElement();
 
         npcToActivate.ActivateSpeechBubble();
 
@@ -208,8 +208,8 @@ public class Room : MonoBehaviour
 
         npc.CheckForBackFlip();
 
-        GameObject instantiateObject = Instantiate(spriteExploder, openRoomUI.transform.parent);
-        instantiateObject.transform.position = npc.front.position;
+        GameObject exploder = Instantiate(spriteExploder, openRoomUI.transform.parent);
+        exploder.transform.position = npc.front.position;
 
         FloatingMoney money = Instantiate(floatingMoney, openRoomUI.transform.parent).GetComponent<FloatingMoney>();
 
@@ -323,17 +323,17 @@ public class Room : MonoBehaviour
             // gain profit if saved time is longer than profit time
             if (RoomSaveData.percentComplete >= 1) {
 
-				bool hasAdBoostChanged = false;
+				bool openedDuringAdBoost = false;
 
                 if (RoomSaveData.dateTimeLastOpened != DateTime.MinValue && RoomSaveData.dateTimeLastOpened < playerData.AdBoostEnd) {
-                    hasAdBoostChanged = true;
+                    openedDuringAdBoost = true;
                 }
 
 
                 long extraCount = 1;
                 sliderVal = (TimeTaken <= 1) ? 1 : ((float)RoomSaveData.percentComplete) % 1;
 
-                DateTime dateTimeChecker = RoomSaveData.dateTimeLastOpened;
+                DateTime lastOpened = RoomSaveData.dateTimeLastOpened;
 
                 if (RoomSaveData.autoBuy) {
 
@@ -356,13 +356,13 @@ public class Room : MonoBehaviour
                     RoomSaveData.open = false;
                 }
 
-				if (hasAdBoostChanged) {
+				if (openedDuringAdBoost) {
 
 					long adBoostCount = extraCount;
 
-					if (playerData.AdBoostStart > dateTimeChecker || playerData.AdBoostEnd < time) {
+					if (playerData.AdBoostStart > lastOpened || playerData.AdBoostEnd < time) {
 
-						DateTime start = (playerData.AdBoostStart < dateTimeChecker) ? dateTimeChecker : playerData.AdBoostStart;
+						DateTime start = (playerData.AdBoostStart < lastOpened) ? lastOpened : playerData.AdBoostStart;
 						DateTime end = (playerData.AdBoostEnd < time) ? playerData.AdBoostEnd : time;
                         try
                         {
@@ -728,7 +728,7 @@ public class Room : MonoBehaviour
 	}
 
 
-    private double oldSpeedMulti, oldUtilitySpeedMulti;
+    private double oldUtilitySpeedMulti, oldSpeedUpSpeedMulti;
     private double timeTaken;
 
     private double TimeTaken {
@@ -737,24 +737,24 @@ public class Room : MonoBehaviour
 
             
 
-            bool check = false;
+            bool changed = false;
 
-            if (oldSpeedMulti != RoomSaveData.utilitySpeedMulti) {
-                oldSpeedMulti = RoomSaveData.utilitySpeedMulti;
+            if (oldUtilitySpeedMulti != RoomSaveData.utilitySpeedMulti) {
+                oldUtilitySpeedMulti = RoomSaveData.utilitySpeedMulti;
 
-                check = true;
-
-            }
-
-            if (oldUtilitySpeedMulti != RoomSaveData.speedUpSpeedMulti) {
-
-                oldUtilitySpeedMulti = RoomSaveData.speedUpSpeedMulti;
-
-                check = true;
+                changed = true;
 
             }
 
-            if (check) {
+            if (oldSpeedUpSpeedMulti != RoomSaveData.speedUpSpeedMulti) {
+
+                oldSpeedUpSpeedMulti = RoomSaveData.speedUpSpeedMulti;
+
+                changed = true;
+
+            }
+
+            if (changed) {
 
                 timeTaken = (RoomGameData.baseTimeTaken / (RoomSaveData.utilitySpeedMulti * RoomSaveData.speedUpSpeedMulti)).SimplifyFraction();
 
@@ -803,34 +803,34 @@ public class Room : MonoBehaviour
 		if (!(RoomSaveData.RoomsOwnedBonus > 0)) return;
 
 		Utility.GenerateUtility(playerData.UtilityLevelBonus, RoomGameData, RoomSaveData);
-        double speedUpTimes1 = 1;
-        double speedUpTimes2 = 1;
+        double speedUpSpeedMulti = 1;
+        double speedUpProfitMulti = 1;
 
 
         double timeTaken = RoomGameData.baseTimeTaken / RoomSaveData.utilitySpeedMulti;
 
-        foreach (Upgrade time in RoomSaveData.buildSpeedUpUpgrades)
+        foreach (Upgrade upgrade in RoomSaveData.buildSpeedUpUpgrades)
         {
-			double value = time.value * 0.01f;
+			double value = upgrade.value * 0.01f;
 
             double inverse = 1 - value;
 
             double fractionMultiplier = 1 / inverse;
 
             if (timeTaken <= 1) {
-				speedUpTimes2 *= fractionMultiplier;
+				speedUpProfitMulti *= fractionMultiplier;
 			}
 
             else {
-				speedUpTimes1 *= fractionMultiplier;
+				speedUpSpeedMulti *= fractionMultiplier;
 				timeTaken /= fractionMultiplier;
             }
 
 
 		}
 
-		RoomSaveData.speedUpProfitMulti = speedUpTimes2.FixMassiveDouble();
-		RoomSaveData.speedUpSpeedMulti = speedUpTimes1.FixMassiveDouble();
+		RoomSaveData.speedUpProfitMulti = speedUpProfitMulti.FixMassiveDouble();
+		RoomSaveData.speedUpSpeedMulti = speedUpSpeedMulti.FixMassiveDouble();
 	}
 
 	public void GenerateCostReductionUpgrade() {
