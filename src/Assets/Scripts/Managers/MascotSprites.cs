@@ -15,7 +15,7 @@ public class MascotSprites : MonoBehaviour
     Dictionary<InvestorType, Sprite> investorMascotDict = new Dictionary<InvestorType, Sprite>();
     Dictionary<RoomType, Sprite> roomMascotDict = new Dictionary<RoomType, Sprite>();
     Dictionary<RoomType, Sprite> roomLogoDict = new Dictionary<RoomType, Sprite>();
-    Dictionary<ResearchType, Sprite> researchLogoDict = new Dictionary<ResearchType, Sprite>();
+    Dictionary<ResearchType, Sprite> researchMascotDict = new Dictionary<ResearchType, Sprite>();
 
     #region Singleton
     public static MascotSprites Instance
@@ -54,9 +54,9 @@ public class MascotSprites : MonoBehaviour
             }
             foreach (var item in researchMascots)
             {
-                if (!researchLogoDict.ContainsKey(item.type))
+                if (!researchMascotDict.ContainsKey(item.type))
                 {
-                    researchLogoDict.Add(item.type, item.sprite);
+                    researchMascotDict.Add(item.type, item.sprite);
                 }
             }
         }
@@ -111,9 +111,9 @@ public class MascotSprites : MonoBehaviour
 
     public Sprite GetMascot(ResearchType t)
     {
-        if (researchLogoDict.ContainsKey(t))
+        if (researchMascotDict.ContainsKey(t))
         {
-            return researchLogoDict[t];
+            return researchMascotDict[t];
 
         }
         return null;

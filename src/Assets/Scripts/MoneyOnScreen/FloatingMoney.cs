@@ -100,7 +100,7 @@ public class FloatingMoney : MonoBehaviour {
 
             float powerT = scaledT.PowerClamp( 0.6f);
 
-            float colorPowerT = (1 - scaledT);
+            float alpha = (1 - scaledT);
 
             Vector3 pos;
 
@@ -118,7 +118,7 @@ public class FloatingMoney : MonoBehaviour {
 
                 Color col = text.color;
 
-                col.a = colorPowerT;
+                col.a = alpha;
 
                 text.color = col;
             }

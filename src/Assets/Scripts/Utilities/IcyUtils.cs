@@ -435,9 +435,9 @@ namespace IcyUtils
         #region Collections
 
         /// <summary>
-        /// Despite its name: the array's elements as a new List (empty for null).
+        /// The array's elements as a new List (empty for null).
         /// </summary>
-        public static List<T> ListToArr<T>(T[] array)
+        public static List<T> ArrayToList<T>(T[] array)
         {
             return array == null ? new List<T>() : new List<T>(array);
         }

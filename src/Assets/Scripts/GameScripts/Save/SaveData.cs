@@ -199,17 +199,17 @@ public class SaveData
         Debug.Log("json end: " + jsonNode.Substring(jsonNode.Length - 50, 49));
 
         Upgrade[] upgradesArr = JsonHelper.FromJson<Upgrade>(jsonData.ToString());
-        unownedUpgrades = IcyUtils.Utilities.ListToArr<Upgrade>(upgradesArr);
+        unownedUpgrades = IcyUtils.Utilities.ArrayToList<Upgrade>(upgradesArr);
 
         Debug.Log("unowned upgrades length: " + unownedUpgrades.Count);
         foreach (RoomType type in Enum.GetValues(typeof(RoomType)).Cast<RoomType>()) {
             Debug.Log("adding to unowned upgrades with: " + type.ToString());
-            Upgrade ab = new Upgrade {
+            Upgrade autoBuyUpgrade = new Upgrade {
                 room_type = type,
                 upgrade_type = UpgradeType.AutoBuy,
                 upgrade_cost = PlayerData.Instance.GetRoomGameData(type).autoBuyCost
             };
-            unownedUpgrades.Add(ab);
+            unownedUpgrades.Add(autoBuyUpgrade);
         }
 
         unownedUpgrades = unownedUpgrades.OrderBy(x => x.upgrade_cost).ToList();
@@ -218,16 +218,16 @@ public class SaveData
     }
 
     private void SetUpUpgradeLevels() {
-        var iterator = new Dictionary<RoomType, int>();
+        var nextLevel = new Dictionary<RoomType, int>();
 
         foreach (RoomType type in Enum.GetValues(typeof(RoomType)).Cast<RoomType>()) {
-            iterator.Add(type, 1);
+            nextLevel.Add(type, 1);
         }
 
         foreach (Upgrade upgrade in unownedUpgrades) {
             if (upgrade.upgrade_type == UpgradeType.AutoBuy) { continue; }
-            upgrade.level = iterator[upgrade.room_type];
-            iterator[upgrade.room_type] += 1;
+            upgrade.level = nextLevel[upgrade.room_type];
+            nextLevel[upgrade.room_type] += 1;
         }
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class BuilderNPC : NPC {
     public float t;
-    private bool returnTime;
+    private bool returning;
     private Vector3 endPos;
     private bool endFacingRight;
     private float buildTime = 3;
@@ -34,7 +34,7 @@ public class BuilderNPC : NPC {
         walkSpeed = 1500;
         switch (BuilderType) {
             case BuilderType.builderLeft:
-                Turn(left: true);
+                Turn(faceRight: true);
                 limitX = l;
                 transform.position = transform.position - new Vector3(r - this.leftWall.x, 0, 0);
                 endPos = transform.position;
@@ -43,7 +43,7 @@ public class BuilderNPC : NPC {
                 // walk in
                 break;
             case BuilderType.builderRight:
-                Turn(left: false);
+                Turn(faceRight: false);
                 limitX = r;
                 transform.position = transform.position + new Vector3(this.rightWall.x - l, 0, 0);
                 endPos = transform.position;
@@ -65,7 +65,7 @@ public class BuilderNPC : NPC {
         t += Time.deltaTime;
         bool lastBitOfRun = t > buildTime * 0.7f;
         if (lastBitOfRun) {
-            returnTime = true;
+            returning = true;
             state = AnimState.Walk;
             facingRight = endFacingRight;
             if(facingRight) {
@@ -89,7 +89,7 @@ public class BuilderNPC : NPC {
         skeletonAnimation.skeleton.SetSkin(selectedSkin);
         // Flip with animation
         if (skeletonAnimation.skeleton.FlipX != facingRight) {
-            Turn(left: facingRight);
+            Turn(faceRight: facingRight);
         }
         // play new anim
         if (previousViewState != state) {
@@ -103,7 +103,7 @@ public class BuilderNPC : NPC {
     }
 
     protected override void HandleMovement() {
-        if(!returnTime) {
+        if(!returning) {
             switch (_builderType) {
                 case BuilderType.builderRight:
                     if ((!facingRight && front.position.x <= limitX) || (facingRight && front.position.x >= this.rightWall.x))

@@ -77,11 +77,11 @@ public class NPC : MonoBehaviour
     }
 
     // turns the skeleton: FlipX set shows it facing right
-    public void Turn(bool left)
+    public void Turn(bool faceRight)
     {
-        skeletonAnimation.skeleton.FlipX = left;
+        skeletonAnimation.skeleton.FlipX = faceRight;
         Vector3 frontPos = front.localPosition;
-        frontPos.x = Mathf.Abs(frontPos.x) * (left ? 1 : -1);
+        frontPos.x = Mathf.Abs(frontPos.x) * (faceRight ? 1 : -1);
         front.localPosition = frontPos;
     }
 
@@ -102,7 +102,7 @@ public class NPC : MonoBehaviour
         skeletonAnimation.skeleton.SetSkin(selectedSkin);
         if (skeletonAnimation.skeleton.FlipX != facingRight)
         {
-            Turn(left: facingRight);
+            Turn(faceRight: facingRight);
         }
         if (previousViewState != state)
         {

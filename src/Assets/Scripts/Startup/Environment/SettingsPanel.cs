@@ -63,9 +63,9 @@ public class SettingsPanel : MonoBehaviour
 
     void Contact()
     {
-        string email = Application.productName + " V:" + Application.version;
+        string subject = Application.productName + " V:" + Application.version;
         string body = "[OS: " + SystemInfo.operatingSystem + "]\n" + "[Model: " + SystemInfo.deviceModel + "]\n" + "[System: " + SystemInfo.graphicsDeviceVendor + "]\n" + "[GPU: " + SystemInfo.graphicsDeviceName + "]\n\n";
-        IcyUtils.Utilities.SendEmail(contactEmail, email, body);
+        IcyUtils.Utilities.SendEmail(contactEmail, subject, body);
     }
 
     void Privacy()
