@@ -72,13 +72,13 @@ public class TopBar : MonoBehaviour {
     IEnumerator FlashMoneyText()
     {
         float t = 0;
-        float howLong = 10;
+        float speed = 10;
         float standardScale = 1f;
         float bigScale = 1.25f;
 
         while (t < 1)
         {
-            t = Mathf.Clamp01(t + (Time.deltaTime * howLong));
+            t = Mathf.Clamp01(t + (Time.deltaTime * speed));
             float clampT = Utilities.PowerClamp(t, 2);
             float s = Mathf.Lerp(standardScale, bigScale, clampT);
             moneyTextMesh.rectTransform.localScale = new Vector3(s, s, s);
@@ -88,7 +88,7 @@ public class TopBar : MonoBehaviour {
 
         while (t < 1)
         {
-            t = Mathf.Clamp01(t + (Time.deltaTime * howLong));
+            t = Mathf.Clamp01(t + (Time.deltaTime * speed));
             float clampT = Utilities.PowerClampMinus1(t, 2);
             float s = Mathf.Lerp(standardScale, bigScale, clampT);
             moneyTextMesh.rectTransform.localScale = new Vector3(s, s, s);

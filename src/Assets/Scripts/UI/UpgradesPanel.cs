@@ -299,21 +299,21 @@ public class UpgradesPanel : MonoBehaviour {
         upgradeButtons.RemoveAt(upgradebuttonIndex);
         Destroy(upgradeButton);
 
-        float touseHeight = upgradeButton.GetComponent<RectTransform>().rect.height + buttonOffset;
+        float removedHeight = upgradeButton.GetComponent<RectTransform>().rect.height + buttonOffset;
         if (upgradebuttonIndex < upgradeButtons.Count)
         {
             for (int i = upgradebuttonIndex; i < upgradeButtons.Count; i++)
             {
                 GameObject go = upgradeButtons[i];
                 Vector3 newAnchoredPosition = go.GetComponent<RectTransform>().anchoredPosition;
-                newAnchoredPosition.y += touseHeight;
+                newAnchoredPosition.y += removedHeight;
                 go.GetComponent<RectTransform>().anchoredPosition = newAnchoredPosition;
             }
         }
 
         Vector2 newContentSize = content.sizeDelta;
 
-        newContentSize.y -= touseHeight;
+        newContentSize.y -= removedHeight;
 
         content.sizeDelta = newContentSize;
 

@@ -83,15 +83,15 @@ public class UpgradesPanelButton : MonoBehaviour {
         room = _room;
         _upgrade = uData;
 
-        bool inpath = upgrade.upgrade_type == UpgradeType.AutoBuy;
+        bool isManager = upgrade.upgrade_type == UpgradeType.AutoBuy;
 
-        if(!inpath) {
+        if(!isManager) {
             RectTransform rect = roomMascot.GetComponent<RectTransform>();
             rect.anchoredPosition = new Vector2(16, 16);
             rect.sizeDelta = new Vector2(200, 184);
         }
 
-        roomMascot.sprite = inpath ? MascotSprites.Instance.GetMascot(room.RoomType) : MascotSprites.Instance.GetRoomLogo(room.RoomType);
+        roomMascot.sprite = isManager ? MascotSprites.Instance.GetMascot(room.RoomType) : MascotSprites.Instance.GetRoomLogo(room.RoomType);
 
         buttonContainerImage.sprite = upgrade.upgrade_type == UpgradeType.AutoBuy ? managerSprite : upgradeSprite;
 

@@ -173,11 +173,11 @@ namespace PopUps
                 inGamePopUp = null;
             }
 
-            foreach (PopUpType a in stackDictionary.Keys)
+            foreach (PopUpType type in stackDictionary.Keys)
             {
-                while(stackDictionary[a].Count > 0)
+                while(stackDictionary[type].Count > 0)
                 {
-                    var popUp = stackDictionary[a].Pop();
+                    var popUp = stackDictionary[type].Pop();
                     Debug.Log("closing: " + popUp.name);
                     popUp.SetActive(false);
                 }
