@@ -122,18 +122,18 @@ public class RoomUIPanel : MonoBehaviour
     {
         value = Utilities.FixMassiveDouble(value);
 
-        RectTransform defरectTransform = returnDefinition.GetComponent<RectTransform>();
+        RectTransform definitionRectTransform = returnDefinition.GetComponent<RectTransform>();
         
-        defरectTransform.offsetMin = new Vector2(returnValue.renderedWidth + 25 + 25, defरectTransform.offsetMin.y);
+        definitionRectTransform.offsetMin = new Vector2(returnValue.renderedWidth + 25 + 25, definitionRectTransform.offsetMin.y);
 
         float actual_AnchorMax_X = perSecond ? newAnchor : originalReturnsMaxAnchor.x;
 
-        defरectTransform.anchorMax = new Vector2(actual_AnchorMax_X, originalReturnsMaxAnchor.y );
+        definitionRectTransform.anchorMax = new Vector2(actual_AnchorMax_X, originalReturnsMaxAnchor.y );
 
         Vector4 margin = returnDefinition.margin;
         if (perSecond)
         {
-            defरectTransform.offsetMax = new Vector2(-25, defरectTransform.offsetMax.y);
+            definitionRectTransform.offsetMax = new Vector2(-25, definitionRectTransform.offsetMax.y);
             returnDefinition.fontSizeMax = 80;
             float norm = (returnDefinition.fontSize - 40) / 40;
 
@@ -142,7 +142,7 @@ public class RoomUIPanel : MonoBehaviour
         else
         {
             returnDefinition.fontSizeMax = 40;
-            defरectTransform.offsetMax = new Vector2(0, defरectTransform.offsetMax.y);
+            definitionRectTransform.offsetMax = new Vector2(0, definitionRectTransform.offsetMax.y);
             margin.w = 10;
         }
         returnDefinition.margin = margin;
