@@ -157,7 +157,7 @@ public class TowerScrollClamp : MonoBehaviour
 
     void Update()
     {
-        if((int)PlayerData.Instance.TutorialPhase < 9 || TutorialManager.IsTutorialOn == true)
+        if(PlayerData.Instance.TutorialPhase < TutorialPhase.Finished || TutorialManager.IsTutorialOn == true)
         {
             return;
         }
