@@ -283,7 +283,7 @@ namespace RandomEvents
         public void GenerateRandomEvent()
         {
             if (PlayerData.Instance.TotalRooms < 5) return;
-            const int BIGNUMBER = 10;
+            const int guaranteedNewsCount = 10;
 
             if (PopUps.PopUpManager.Instance.IsPopUpPresent)
             {
@@ -291,17 +291,17 @@ namespace RandomEvents
                 return;
             }
 
-            int halfPoint = BIGNUMBER / 2;
+            int halfPoint = guaranteedNewsCount / 2;
             int currentNumber = PlayerData.Instance.RandomEventCount;
             if (currentNumber > halfPoint)
             {
-                if (currentNumber >= BIGNUMBER)
+                if (currentNumber >= guaranteedNewsCount)
                 {
                     GenerateRandomEvent(RandomEventType.News);
                 }
                 else 
                 {
-                    int num = UnityEngine.Random.Range(1, BIGNUMBER);
+                    int num = UnityEngine.Random.Range(1, guaranteedNewsCount);
                     if (num <= currentNumber) GenerateRandomEvent(RandomEventType.News);
                     else GenerateRandomEvent(RandomEventType.ScreenFlyer);
                 }
@@ -311,9 +311,9 @@ namespace RandomEvents
 
         public static double GenerateFreePrestige()
         {
-            double mult = Math.Ceiling(PlayerData.Instance.Prestige * 0.05);
-            if (mult < 10) mult = 10;
-            return mult;
+            double freePrestige = Math.Ceiling(PlayerData.Instance.Prestige * 0.05);
+            if (freePrestige < 10) freePrestige = 10;
+            return freePrestige;
         }
 
         public static int GenerateFreeGems()
@@ -332,13 +332,11 @@ namespace RandomEvents
             };
 
             int index = Array.IndexOf(potentialResearch, potentialResearch.Min());
-            ResearchType type = (ResearchType)(index + 1);
-            return type;
+            return (ResearchType)(index + 1);
         }
 
         public static FreeBuildings GenerateFreeBuildings()
         {
-            int enumLength = Enum.GetValues(typeof(RoomType)).Length;
             List<RoomType> potentialTypes = new List<RoomType>();
             foreach (RoomType type in Enum.GetValues(typeof(RoomType)))
             {
