@@ -102,9 +102,9 @@ public class CostGenerator : MonoBehaviour
         public double _cashPerSecond = -1;
         private double returnsMultiplier;
         private const double defaultMulti = 1;
-        private double investor1Multi = defaultMulti, investor2Multi = defaultMulti, greedIsGoodMulti = defaultMulti, unlockMod = defaultMulti, synergyBonus = defaultMulti, marketingMulti = 1d, investor4Multi = defaultMulti, speedUpBonus = defaultMulti, upgradeComplete = defaultMulti, cheapApartments = defaultMulti, makeItRain = defaultMulti, greedIsGood = defaultMulti, upgradeProfitMulti = 1;
-        private double investor1Level = -1, investor2Level = 0, lastPrestige;
-        private long roomsOwned, investor4Level = -1;
+        private double auntArcticaMulti = defaultMulti, strawberryIceMulti = defaultMulti, greedIsGoodMulti = defaultMulti, unlockMod = defaultMulti, synergyBonus = defaultMulti, marketingMulti = defaultMulti, marcIcebergMulti = defaultMulti, speedUpBonus = defaultMulti, upgradeComplete = defaultMulti, cheapApartments = defaultMulti, makeItRain = defaultMulti, greedIsGood = defaultMulti, upgradeProfitMulti = defaultMulti;
+        private double auntArcticaLevel = -1, strawberryIceLevel = 0, lastPrestige;
+        private long roomsOwned, marcIcebergLevel = -1;
         private bool prestigious;
         private double oldUtilityProfitMulti, oldSpeedUpProfitMulti, oldUtilitySpeedUpMulti = defaultMulti, oldSpeedUpSpeedMulti = defaultMulti;
         private int upgradesOwned;
@@ -128,54 +128,54 @@ public class CostGenerator : MonoBehaviour
         {
             double masterMulti = returnsMultiplier;
             if(masterMulti < 1)
-                masterMulti = IcyUtils.Utilities.FixMassiveDouble(defaultMulti * investor1Multi * investor2Multi * synergyBonus * marketingMulti * upgradeProfitMulti * unlockMod * speedUpBonus * investor4Multi * greedIsGoodMulti);
+                masterMulti = IcyUtils.Utilities.FixMassiveDouble(defaultMulti * auntArcticaMulti * strawberryIceMulti * synergyBonus * marketingMulti * upgradeProfitMulti * unlockMod * speedUpBonus * marcIcebergMulti * greedIsGoodMulti);
 
             if (PlayerData.Instance.GetInvestor(InvestorType.Strawberry_Ice) != null && roomData.roomType == RoomType.Cafe)
             {
                 Investor investor = PlayerData.Instance.GetInvestor(InvestorType.Strawberry_Ice);
-                if (investor2Level != investor.count)
+                if (strawberryIceLevel != investor.count)
                 {
                     //Undo Calc
-                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti / investor2Multi);
+                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti / strawberryIceMulti);
 
-                    investor2Multi = Investor.InvestorMulti(InvestorType.Strawberry_Ice, PlayerData.Instance.GetInvestor(InvestorType.Strawberry_Ice).count);
+                    strawberryIceMulti = Investor.InvestorMulti(InvestorType.Strawberry_Ice, PlayerData.Instance.GetInvestor(InvestorType.Strawberry_Ice).count);
 
                     //Redo calc
-                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti * investor2Multi);
+                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti * strawberryIceMulti);
                 }
             }
             else
             {
-                investor2Multi = 1;
+                strawberryIceMulti = 1;
             }
 
             if (PlayerData.Instance.GetInvestor(InvestorType.Aunt_Arctica) != null && roomData.roomType == RoomType.ShoppingMall)
             {
                 Investor investor = PlayerData.Instance.GetInvestor(InvestorType.Aunt_Arctica);
-                if (investor1Level != investor.count)
+                if (auntArcticaLevel != investor.count)
                 {
                     //Undo Calc
-                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti / investor1Multi);
+                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti / auntArcticaMulti);
 
-                    investor1Multi = Investor.InvestorMulti(InvestorType.Aunt_Arctica, PlayerData.Instance.GetInvestor(InvestorType.Aunt_Arctica).count);
+                    auntArcticaMulti = Investor.InvestorMulti(InvestorType.Aunt_Arctica, PlayerData.Instance.GetInvestor(InvestorType.Aunt_Arctica).count);
 
                     //Redo calc
-                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti * investor1Multi);
+                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti * auntArcticaMulti);
                 }
             }
             else
             {
-                investor1Multi = 1;
+                auntArcticaMulti = 1;
             }
 
             if (roomsOwned != roomSaveData.RoomsOwnedBonus)
             {
-                double tempVal = Unlock.GetUnlockModifier(roomSaveData.RoomsOwnedBonus);
-                if (unlockMod != tempVal)
+                double newUnlockMod = Unlock.GetUnlockModifier(roomSaveData.RoomsOwnedBonus);
+                if (unlockMod != newUnlockMod)
                 {
                     //Undo Calc
                     masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti / unlockMod);
-                    unlockMod = tempVal;
+                    unlockMod = newUnlockMod;
                     //Redo calc
                     masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti * unlockMod);
                 }
@@ -204,25 +204,25 @@ public class CostGenerator : MonoBehaviour
             if (PlayerData.Instance.GetInvestor(InvestorType.Marc_Iceberg) != null)
             {
                 Investor investor = PlayerData.Instance.GetInvestor(InvestorType.Marc_Iceberg);
-                if (investor4Level != investor.count || lastPrestige != PlayerData.Instance.Prestige || prestigious != PlayerData.Instance.OwnsShopUpgrade(ShopUpgrade.Prestigious))
+                if (marcIcebergLevel != investor.count || lastPrestige != PlayerData.Instance.Prestige || prestigious != PlayerData.Instance.OwnsShopUpgrade(ShopUpgrade.Prestigious))
                 {
                     prestigious = PlayerData.Instance.OwnsShopUpgrade(ShopUpgrade.Prestigious);
                     //Undo Calc
-                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti / investor4Multi);
+                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti / marcIcebergMulti);
 
-                    investor4Multi = Investor.InvestorMulti(InvestorType.Marc_Iceberg, PlayerData.Instance.GetInvestor(InvestorType.Marc_Iceberg).count) + (prestigious ? 25 : 0);
-                    investor4Multi = (1 + ((PlayerData.Instance.Prestige * .01) * investor4Multi));
-                    if (investor4Multi < 1)
-                        investor4Multi = 1;
+                    marcIcebergMulti = Investor.InvestorMulti(InvestorType.Marc_Iceberg, PlayerData.Instance.GetInvestor(InvestorType.Marc_Iceberg).count) + (prestigious ? 25 : 0);
+                    marcIcebergMulti = (1 + ((PlayerData.Instance.Prestige * .01) * marcIcebergMulti));
+                    if (marcIcebergMulti < 1)
+                        marcIcebergMulti = 1;
 
                     //Redo calc
-                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti * investor4Multi);
-                    investor4Level = investor.count;
+                    masterMulti = IcyUtils.Utilities.FixMassiveDouble(masterMulti * marcIcebergMulti);
+                    marcIcebergLevel = investor.count;
                 }
             }
             else
             {
-                investor4Multi = 1;
+                marcIcebergMulti = 1;
             }
 
             if (!IcyUtils.Utilities.DoubleEquals(oldUtilityProfitMulti, roomSaveData.utilityProfitMulti) || !IcyUtils.Utilities.DoubleEquals(oldSpeedUpProfitMulti, roomSaveData.speedUpProfitMulti))
@@ -561,7 +561,7 @@ public class CostGenerator : MonoBehaviour
 
             double exponentBase = IcyUtils.Utilities.FixMassiveDouble(roomData.exponentBase * buildCostExponentFactor);
 
-            double totalCostMulti = lastTotalCostMulti;
+            double discount = lastTotalCostMulti;
 
 
             int count = 0;
@@ -570,7 +570,7 @@ public class CostGenerator : MonoBehaviour
 
             while (true)
             {
-                nextPrice = IcyUtils.Utilities.FixMassiveDouble(nextPrice + Generate(roomData, roomSaveData, count, exponentBase, totalCostMulti));
+                nextPrice = IcyUtils.Utilities.FixMassiveDouble(nextPrice + Generate(roomData, roomSaveData, count, exponentBase, discount));
                 if(count == 0)
                 {
                     lastPrice = nextPrice;
@@ -602,7 +602,6 @@ public class CostGenerator : MonoBehaviour
                 expoResult = 0;
             else
             {
-                bool maxOut = (expoResult == double.MaxValue);
                 expoResult = expoResult / discount * roomData.basePrice;
                 while (extraZeroes > 0)
                 {
@@ -823,20 +822,20 @@ public class CostGenerator : MonoBehaviour
      private double ReturnsMultiplierBonuses(RoomGameData roomData, RoomPlayerData roomSaveData)
     {
         double multiplier = 1;
-        double AL_Bonus = 1;
+        double mallBonus = 1;
         double cafeBonus = 1;
         if (PlayerData.Instance.GetInvestor(InvestorType.Strawberry_Ice) != null && roomData.roomType == RoomType.Cafe)
             cafeBonus = Investor.InvestorMulti(InvestorType.Strawberry_Ice,
                         PlayerData.Instance.GetInvestor(InvestorType.Strawberry_Ice).count);
         if (PlayerData.Instance.GetInvestor(InvestorType.Aunt_Arctica) != null && roomData.roomType == RoomType.ShoppingMall)
-            AL_Bonus = Investor.InvestorMulti(InvestorType.Aunt_Arctica,
+            mallBonus = Investor.InvestorMulti(InvestorType.Aunt_Arctica,
                         PlayerData.Instance.GetInvestor(InvestorType.Aunt_Arctica).count);
-        double gig = IAPContainer.Instance.IsPurchased(IAPKey.GreedIsGood) ? 7 : 1;
+        double greedIsGoodMulti = IAPContainer.Instance.IsPurchased(IAPKey.GreedIsGood) ? 7 : 1;
         double unlockMod = Unlock.GetUnlockModifier(roomSaveData.RoomsOwnedBonus);
         double synergyBonus = roomSaveData.SynergyMulti;
-        double ims_bonus = PlayerData.Instance.MarketingMulti;
+        double marketingBonus = PlayerData.Instance.MarketingMulti;
 
-        double mr_bonus = PlayerData.Instance.GetInvestor(InvestorType.Marc_Iceberg) == null ? 1 : ((1 + (Investor.InvestorMulti(InvestorType.Marc_Iceberg,
+        double icebergBonus = PlayerData.Instance.GetInvestor(InvestorType.Marc_Iceberg) == null ? 1 : ((1 + (Investor.InvestorMulti(InvestorType.Marc_Iceberg,
                         PlayerData.Instance.GetInvestor(InvestorType.Marc_Iceberg).count) * PlayerData.Instance.Prestige * 0.01) ));
         double prestigious = 1 + (((PlayerData.Instance.OwnsShopUpgrade(ShopUpgrade.Prestigious) && (PlayerData.Instance.Prestige > 1) ? (.25 * PlayerData.Instance.Prestige) : 0)));
         
@@ -847,9 +846,8 @@ public class CostGenerator : MonoBehaviour
             ? (.02 * PlayerData.Instance.OwnedUpgrades) : 0));
         double cheapApartment = roomData.roomType == RoomType.Apartment && PlayerData.Instance.OwnsShopUpgrade(ShopUpgrade.CheapApartments) ? 10 : 1;
         double makeItRain = IAPContainer.Instance.IsPurchased(IAPKey.MakeItRain) ? 1.5 : 1;
-        double greedIsGoodMulti = IAPContainer.Instance.IsPurchased(IAPKey.GreedIsGood) ? 7 : 1;
         //Multiply by investor 1 (cafe text) and investor 2 (mall text) multipliers 
-        multiplier *= (AL_Bonus * cafeBonus * synergyBonus * ims_bonus * roomSaveData.profitMulti * unlockMod * speedUpBonus * mr_bonus * prestigious * gig * upBonus * cheapApartment * makeItRain);
+        multiplier *= (mallBonus * cafeBonus * synergyBonus * marketingBonus * roomSaveData.profitMulti * unlockMod * speedUpBonus * icebergBonus * prestigious * greedIsGoodMulti * upBonus * cheapApartment * makeItRain);
         multiplier = IcyUtils.Utilities.FixMassiveDouble(multiplier);
         return multiplier;
 
