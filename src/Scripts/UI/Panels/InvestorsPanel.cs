@@ -216,12 +216,12 @@ public class InvestorsPanel : MonoBehaviour
 
     private void LoadInvestors()
     {
-        foreach (InvestorType a in System.Enum.GetValues(typeof(InvestorType)))
+        foreach (InvestorType type in System.Enum.GetValues(typeof(InvestorType)))
         {
-            if (!investorDict.ContainsKey(a))
+            if (!investorDict.ContainsKey(type))
             {
-                investorDict.Add(a, PlayerData.Instance.GetInvestor(a).count);
-                AddButton(PlayerData.Instance.GetInvestor(a));
+                investorDict.Add(type, PlayerData.Instance.GetInvestor(type).count);
+                AddButton(PlayerData.Instance.GetInvestor(type));
             }
         }
     }
@@ -231,7 +231,7 @@ public class InvestorsPanel : MonoBehaviour
     {
         buttonOffset = investorButtonPrefab.GetComponent<RectTransform>().rect.height * 0.15f;
 
-        GameObject newButton = (GameObject)Instantiate(investorButtonPrefab, content);
+        GameObject newButton = Instantiate(investorButtonPrefab, content);
 
         Vector3 newLocation = newButton.GetComponent<RectTransform>().anchoredPosition;
 
@@ -242,9 +242,9 @@ public class InvestorsPanel : MonoBehaviour
         investorButtons.Add(newButton);
 
         float buttonHeight = newButton.GetComponent<RectTransform>().rect.height;
-        Vector2 contentRect = content.sizeDelta;
-        contentRect.y = (buttonHeight * investorButtons.Count) + buttonOffset * (investorButtons.Count - 1);
-        content.sizeDelta = contentRect;
+        Vector2 contentSize = content.sizeDelta;
+        contentSize.y = (buttonHeight * investorButtons.Count) + buttonOffset * (investorButtons.Count - 1);
+        content.sizeDelta = contentSize;
 
         InvestorsPanelButton button = newButton.GetComponent<InvestorsPanelButton>();
 
