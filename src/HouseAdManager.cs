@@ -372,8 +372,7 @@ public partial class PluginInterface
                 {
                     AVHouseAd advert = m_AdvertList[i];
                     string name = advert.slotId + advert.updateTime + ".png";
-                    string path = string.Empty;
-                    path = Path.Combine(cachePath, name);
+                    string path = Path.Combine(cachePath, name);
 
                     advert.image = GetLocalImage(path);
                     if (advert.image != null)
@@ -545,8 +544,7 @@ public partial class PluginInterface
                 {
                     AVHouseAd advert = m_AdvertList[i];
                     string name = advert.slotId + advert.updateTime + ".png";
-                    string path = string.Empty;
-                    path = Path.Combine(cachePath, name);
+                    string path = Path.Combine(cachePath, name);
 
                     advert.image = GetLocalImage(path);
                     if (advert.image != null)
