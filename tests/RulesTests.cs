@@ -5,7 +5,7 @@ using Xunit;
 
 namespace EmpirePenguins.Tests
 {
-    /// <summary>The rules the jobs rest on: costs, milestones, prestige, research, numbers, the save.</summary>
+    /// <summary>The rules the game rests on: costs, milestones, prestige, research, numbers, the save.</summary>
     public class RulesTests : GameTest
     {
         [Fact]
