@@ -301,8 +301,8 @@ namespace RandomEvents
                 }
                 else 
                 {
-                    int num = UnityEngine.Random.Range(1, guaranteedNewsCount);
-                    if (num <= currentNumber) GenerateRandomEvent(RandomEventType.News);
+                    int roll = UnityEngine.Random.Range(1, guaranteedNewsCount);
+                    if (roll <= currentNumber) GenerateRandomEvent(RandomEventType.News);
                     else GenerateRandomEvent(RandomEventType.ScreenFlyer);
                 }
             }
